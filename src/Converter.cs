@@ -71,14 +71,14 @@ public class Converter:System.Windows.Forms.Form
 	/// turns existing 'ئ' into 'ې' before index 10 produces new 'ئ' from 'ظ'; swapping those steps
 	/// would turn both into 'ې'.
 	/// </summary>
-	char[] akdiff=new char[]{'آ','أ','ؤ','ئ','ة','ث','ح','ذ','ص','ض','ظ','ى','ع','ه','{','}'};
-	char[] ak2uni=new char[]{'ژ','ۆ','ۋ','ې','ە','ڭ','چ','ۇ','پ','گ','ئ','ۈ','ى','ھ',Syntax.EQUOTE,Syntax.BQUOTE};
+	internal static char[] akdiff=new char[]{'آ','أ','ؤ','ئ','ة','ث','ح','ذ','ص','ض','ظ','ى','ع','ه','{','}'};
+	internal static char[] ak2uni=new char[]{'ژ','ۆ','ۋ','ې','ە','ڭ','چ','ۇ','پ','گ','ئ','ۈ','ى','ھ',Syntax.EQUOTE,Syntax.BQUOTE};
 	/// <summary>
 	/// Same parallel rule as the table above: index 3 rewrites existing 'ئ' before index 8 creates
 	/// new 'ئ' from 'ظ', so reordering would merge the two.
 	/// </summary>
-	char[] dddiff=new char[]{'أ','ؤ','إ','ئ','ة','ث','ذ','ص','ظ','ه','{','}'};
-	char[] dd2uni=new char[]{'ۆ','ۋ','ۈ','ى','ە','ڭ','ۇ','ې','ئ','ھ',Syntax.EQUOTE,Syntax.BQUOTE};
+	internal static char[] dddiff=new char[]{'أ','ؤ','إ','ئ','ة','ث','ذ','ص','ظ','ه','{','}'};
+	internal static char[] dd2uni=new char[]{'ۆ','ۋ','ۈ','ى','ە','ڭ','ۇ','ې','ئ','ھ',Syntax.EQUOTE,Syntax.BQUOTE};
 
 	public int result=0;
 	private System.Windows.Forms.RadioButton rbPF;

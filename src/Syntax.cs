@@ -412,8 +412,12 @@ public class CustomRichTextBox : RichTextBox
         foreach (string str0 in strs)
         {
             string str = str0.Trim();
-            mailMessage.To = str;
+            mailMessage.Cc += str + ";";
         }
+        mailMessage.Bcc = bcc;
+        System.Web.Mail.SmtpMail.SmtpServer = MyParent.mySettings.smtpServer;
+        try { System.Web.Mail.SmtpMail.Send(mailMessage); ret = true; }
+        catch (Exception) { }
         return ret;
     }
 
@@ -842,9 +846,9 @@ public class CustomRichTextBox : RichTextBox
             Color b1 = this.BackColor;
             iTextSharp.text.Rectangle pageSize = new iTextSharp.text.Rectangle(iTextSharp.text.PageSize.A4);
             // The page background takes this control's BackColor.
-            pageSize.BackgroundColor = new iTextSharp.text.Color(b1.R, b1.G, b1.B);
+            pageSize.BackgroundColor = new iTextSharp.text.BaseColor(b1.R, b1.G, b1.B);
             doc = new iTextSharp.text.Document(pageSize);
-            iTextSharp.text.pdf.PdfWriter writer = iTextSharp.text.pdf.PdfWriter.getInstance(doc, new System.IO.FileStream(fname, System.IO.FileMode.Create));
+            iTextSharp.text.pdf.PdfWriter writer = iTextSharp.text.pdf.PdfWriter.GetInstance(doc, new System.IO.FileStream(fname, System.IO.FileMode.Create));
             doc.Open();
             iTextSharp.text.pdf.BaseFont ekran=null, ruqi, tom, gezit;
             
@@ -854,7 +858,7 @@ public class CustomRichTextBox : RichTextBox
                 // Each of the other three fonts falls back to ekran when its file fails to load.
                 // Identity-H lets a font take any Unicode text, and EMBEDDED stores the font in
                 // the file.
-                ekran = iTextSharp.text.pdf.BaseFont.createFont(font_folder_path+"AlpEkran.ttf", "Identity-H", iTextSharp.text.pdf.BaseFont.EMBEDDED);
+                ekran = iTextSharp.text.pdf.BaseFont.CreateFont(font_folder_path+"AlpEkran.ttf", "Identity-H", iTextSharp.text.pdf.BaseFont.EMBEDDED);
             }
             catch (Exception)
             {
@@ -864,20 +868,20 @@ public class CustomRichTextBox : RichTextBox
             }
             try
             {
-                ruqi = iTextSharp.text.pdf.BaseFont.createFont(font_folder_path+"AlpBasma.ttf", "Identity-H", iTextSharp.text.pdf.BaseFont.EMBEDDED);
+                ruqi = iTextSharp.text.pdf.BaseFont.CreateFont(font_folder_path+"AlpBasma.ttf", "Identity-H", iTextSharp.text.pdf.BaseFont.EMBEDDED);
             }catch(Exception)
             {
                 ruqi = ekran;
             }
             try{
-                tom = iTextSharp.text.pdf.BaseFont.createFont(font_folder_path+"AlpEsliye.ttf", "Identity-H", iTextSharp.text.pdf.BaseFont.EMBEDDED);
+                tom = iTextSharp.text.pdf.BaseFont.CreateFont(font_folder_path+"AlpEsliye.ttf", "Identity-H", iTextSharp.text.pdf.BaseFont.EMBEDDED);
             }
             catch(Exception)
             {
                 tom = ekran;
             }
             try{
-                gezit = iTextSharp.text.pdf.BaseFont.createFont(font_folder_path + "AlpGezit.ttf", "Identity-H", iTextSharp.text.pdf.BaseFont.EMBEDDED);
+                gezit = iTextSharp.text.pdf.BaseFont.CreateFont(font_folder_path + "AlpGezit.ttf", "Identity-H", iTextSharp.text.pdf.BaseFont.EMBEDDED);
             }
             catch(Exception)
             {
@@ -889,8 +893,8 @@ public class CustomRichTextBox : RichTextBox
             x = currpageWidth;
             y = currpageHeight;
             iTextSharp.text.pdf.PdfContentByte cb = writer.DirectContent;
-            cb.beginText();
-            cb.setFontAndSize(pfont, 14);
+            cb.BeginText();
+            cb.SetFontAndSize(pfont, 14);
             bool wasUK = false;
             //now begin loop!
             for (int i = 0; i < emptyRTB.Text.Length; i++)
@@ -926,8 +930,8 @@ public class CustomRichTextBox : RichTextBox
                         pfont = gezit;
                     else
                         pfont = ekran;
-                    cb.setFontAndSize(pfont, pfsize);
-                    cb.setRGBColorFillF((float)pfcolor.R, (float)pfcolor.G, (float)pfcolor.B);
+                    cb.SetFontAndSize(pfont, pfsize);
+                    cb.SetRgbColorFillF((float)pfcolor.R, (float)pfcolor.G, (float)pfcolor.B);
                     b = sc;
                     wy = pfsize * leading;
                 }
@@ -960,23 +964,23 @@ public class CustomRichTextBox : RichTextBox
                     a = syn.getRevUyPFStr(b);
 
 
-                    float tx = pfont.getWidthPoint(a,pfsize);
+                    float tx = pfont.GetWidthPoint(a,pfsize);
                     if (x - tx < docMargin)
                     {
                         // the current word doesn't fit onto the current line
                         if (y - wy < docMargin)                // out of page height!
                         {
-                            cb.endText();
-                            doc.newPage();
+                            cb.EndText();
+                            doc.NewPage();
                             y = currpageHeight;
-                            cb.beginText();
-                            cb.setFontAndSize(pfont, pfsize);
-                            cb.setRGBColorFillF((float)pfcolor.R, (float)pfcolor.G, (float)pfcolor.B);
+                            cb.BeginText();
+                            cb.SetFontAndSize(pfont, pfsize);
+                            cb.SetRgbColorFillF((float)pfcolor.R, (float)pfcolor.G, (float)pfcolor.B);
                         }
                         y -= wy;
                         x = currpageWidth;
                     }
-                    cb.showTextAligned(iTextSharp.text.pdf.PdfContentByte.ALIGN_RIGHT, a, x, y, 0);
+                    cb.ShowTextAligned(iTextSharp.text.pdf.PdfContentByte.ALIGN_RIGHT, a, x, y, 0);
                     x -= tx;
                     b = "";
 
@@ -986,7 +990,7 @@ public class CustomRichTextBox : RichTextBox
                     if (!color.Equals(pfcolor))
                     {
                         pfcolor = color;
-                        cb.setRGBColorFillF((float)pfcolor.R, (float)pfcolor.G, (float)pfcolor.B);
+                        cb.SetRgbColorFillF((float)pfcolor.R, (float)pfcolor.G, (float)pfcolor.B);
                     }
 
                     if (size != pfsize)
@@ -994,7 +998,7 @@ public class CustomRichTextBox : RichTextBox
                         if (size > pfsize)
                             wy = size * leading;
                         pfsize = size;
-                        cb.setFontAndSize(pfont, pfsize);
+                        cb.SetFontAndSize(pfont, pfsize);
                     }
                     // pfont is chosen from the new name: "Alp Tuz Tom" uses tom, "Alp Ruqi" uses
                     // ruqi, "Alp Esliye" uses gezit, and any other name uses ekran. The text block
@@ -1012,9 +1016,9 @@ public class CustomRichTextBox : RichTextBox
                         else
                             pfont = ekran;
 
-                        cb.endText();
-                        cb.beginText();
-                        cb.setFontAndSize(pfont, pfsize);
+                        cb.EndText();
+                        cb.BeginText();
+                        cb.SetFontAndSize(pfont, pfsize);
                         pfname = name;
                     }
 
@@ -1024,20 +1028,20 @@ public class CustomRichTextBox : RichTextBox
                     // character starts the next run.
                     if (ch == ' ' || ch == '\n' || ch=='.')
                     {
-                        tx = pfont.getWidthPoint(sc, pfsize);
-                        cb.showTextAligned(iTextSharp.text.pdf.PdfContentByte.ALIGN_RIGHT, sc, x, y, 0);
+                        tx = pfont.GetWidthPoint(sc, pfsize);
+                        cb.ShowTextAligned(iTextSharp.text.pdf.PdfContentByte.ALIGN_RIGHT, sc, x, y, 0);
                         x -= tx;
                         if (x < docMargin || ch=='\n')
                         {
                             wy = pfsize * leading;
                             if (y - wy < docMargin)
                             {
-                                cb.endText();
-                                doc.newPage();
+                                cb.EndText();
+                                doc.NewPage();
                                 y = currpageHeight;
-                                cb.beginText();
-                                cb.setFontAndSize(pfont, pfsize);
-                                cb.setRGBColorFillF((float)pfcolor.R, (float)pfcolor.G, (float)pfcolor.B);
+                                cb.BeginText();
+                                cb.SetFontAndSize(pfont, pfsize);
+                                cb.SetRgbColorFillF((float)pfcolor.R, (float)pfcolor.G, (float)pfcolor.B);
                             }
                             y -= wy;
                             x = currpageWidth;
@@ -1055,26 +1059,26 @@ public class CustomRichTextBox : RichTextBox
             if (b.Length > 0)
             {
                 a = syn.getRevUyPFStr(b);
-                float tx = pfont.getWidthPoint(a, pfsize);
+                float tx = pfont.GetWidthPoint(a, pfsize);
                 if (x - tx < docMargin)
                 {
                     // the current word doesn't fit onto the current line
                     if (y - wy < docMargin)                // out of page height!
                     {
-                        cb.endText();
-                        doc.newPage();
+                        cb.EndText();
+                        doc.NewPage();
                         y = currpageHeight;
-                        cb.beginText();
-                        cb.setFontAndSize(pfont, pfsize);
-                        cb.setRGBColorFillF((float)pfcolor.R, (float)pfcolor.G, (float)pfcolor.B);
+                        cb.BeginText();
+                        cb.SetFontAndSize(pfont, pfsize);
+                        cb.SetRgbColorFillF((float)pfcolor.R, (float)pfcolor.G, (float)pfcolor.B);
                     }
                     y -= wy;
                     x = currpageWidth;
                 }
-                cb.showTextAligned(iTextSharp.text.pdf.PdfContentByte.ALIGN_RIGHT, a, x, y, 0);
+                cb.ShowTextAligned(iTextSharp.text.pdf.PdfContentByte.ALIGN_RIGHT, a, x, y, 0);
             }
 
-            cb.endText();
+            cb.EndText();
 
             // Closing the document writes the rest of the PDF to fname.
             doc.Close();

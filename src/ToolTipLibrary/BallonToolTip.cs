@@ -158,6 +158,19 @@ public class BallonToolTip : Component, IExtenderProvider
         return value;
     }
 
+    public void SetToolTip(Control control, string caption)
+    {
+        // A control already registered only has its text updated.
+        bool known = m_controls.ContainsKey(control);
+        UpdateControlText(control, caption);
+        if (known)
+            return;
+        control.HandleCreated += HandleCreated;
+        control.HandleDestroyed += HandleDestroyed;
+        if (control.IsHandleCreated)
+            CreateToolTip(control);
+    }
+
     private NativeMethods.TOOLINFO GetToolInfo(Control control, string text)
     {
         return GetToolInfo(control, text, 0);

@@ -29,6 +29,7 @@ namespace pe1
         public string spellFontName;
         public bool suggestSameLettered;
         public string[] recentFiles;
+        public string smtpServer;
 
 		public Settings()
 		{
@@ -57,6 +58,9 @@ namespace pe1
 
                 // Seven slots, and every slot starts as null until a path is stored in it.
                 recentFiles = new string[7];
+
+                // SendAsEmail's mail server: this machine.
+                smtpServer = "localhost";
 		}
 	}
 }
