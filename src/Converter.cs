@@ -525,6 +525,8 @@ public class Converter:System.Windows.Forms.Form
 			fbd.Description=syn.getUyStrFromUKY("sinaq", false);
 
 			if(fbd.ShowDialog()==DialogResult.OK){
+				this.sarr=Array.FindAll(Directory.GetFiles(fbd.SelectedPath), f => Regex.IsMatch(f, @"\.(doc|rtf|html?|txt)$", RegexOptions.IgnoreCase));
+				this.tbSource.Text=String.Join("; ", this.sarr);
 			}
 
 		}
