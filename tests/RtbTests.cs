@@ -1,0 +1,58 @@
+using System.IO;
+using System.Windows.Forms;
+using Xunit;
+
+public class RtbTests
+{
+	readonly string dir = TestSupport.NewDir();
+	readonly RTB main = TestSupport.NewMainWindow();
+
+	[Fact]
+	public void SavedTextReopensInANewTabAndIsRecentAfterRestart()
+	{
+		string f = Path.Combine(dir, "a.txt");
+		main.rtb.Text = "بىز ياخشى";
+		Assert.True(main.rtb.SaveAsText(f));
+		TestSupport.Call(main, "openFile", f, 1);
+		Assert.Equal("بىز ياخشى", main.rtb.Text.TrimEnd());
+		Assert.Equal(2, TestSupport.Get<TabControl>(main, "tabs").TabCount);
+		main.Show();
+		main.Close();
+		Assert.Equal(f, TestSupport.NewMainWindow().mySettings.recentFiles[0]);
+	}
+
+	[Fact]
+	public void HtmlIsSavedInTheChosenMode()
+	{
+		string f = Path.Combine(dir, "a.page");
+		main.rtb.Text = "بالا A";
+		main.rtb.smode = CustomRichTextBox.SaveMode.NCRBasic;
+		Assert.True(main.rtb.SaveAsHtml(f));
+		Assert.Equal("&#1576;&#1575;&#1604;&#1575; A", File.ReadAllText(f).TrimEnd());
+		main.rtb.smode = CustomRichTextBox.SaveMode.PF;
+		Assert.True(main.rtb.SaveAsHtml(f));
+		Assert.Equal("\uFE91\uFE8E\uFEFB A", File.ReadAllText(f).TrimEnd());
+	}
+
+	void findNext(string s, bool reverse)
+	{
+		TestSupport.Set(main, "lastSearched", s);
+		TestSupport.Set(main, "findReverse", reverse);
+		TestSupport.Call(main, "findNext");
+	}
+
+	[Fact]
+	public void FindSelectsEachMatchAndReportsAMissingOne()
+	{
+		main.rtb.Text = "بالا ۋە بالا";
+		findNext("بالا", false);
+		Assert.Equal(0, main.rtb.SelectionStart);
+		findNext("بالا", false);
+		Assert.Equal(8, main.rtb.SelectionStart);
+		findNext("بالا", true);
+		Assert.Equal(0, main.rtb.SelectionStart);
+		findNext("كىتاب", false);
+		Assert.Equal(0, main.rtb.SelectionStart);
+		Assert.Equal("«كىتاب» تېپىلمىدى.", TestSupport.Get<ToolStripStatusLabel>(main, "lStatus").Text);
+	}
+}

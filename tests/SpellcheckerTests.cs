@@ -1,0 +1,55 @@
+using System.Linq;
+using System.IO;
+using System.Windows.Forms;
+using Xunit;
+
+public class SpellcheckerTests
+{
+	readonly RTB main = TestSupport.NewMainWindow();
+
+	Spellchecker check(string text)
+	{
+		main.rtb.Text = text;
+		return new Spellchecker(main, 0);
+	}
+
+	void click(Spellchecker sc, string button)
+	{
+		TestSupport.Call(sc, button, null, null);
+	}
+
+	[Fact]
+	public void StopsAtEachErrorOffersNearWordsAndAddsToTheCustomDictionary()
+	{
+		Spellchecker sc = check("بالا كىتابب بالا كىتابب مەكتەپپ ئالماا");
+		Assert.Equal("كىتابب", main.rtb.SelectedText);
+		Assert.Contains("كىتاب", TestSupport.Get<ListBox>(sc, "lbSuggestions").Items.Cast<object>().Select(o => o.ToString()));
+		click(sc, "bIgnore_Click");
+		Assert.Equal(17, main.rtb.SelectionStart);
+		click(sc, "bAdd_Click");
+		Assert.Equal("مەكتەپپ", main.rtb.SelectedText);
+		TestSupport.Get<RichTextBox>(sc, "rtbReplace").Text = "مەكتەپ";
+		click(sc, "bReplace_Click");
+		Assert.Equal("بالا كىتابب بالا كىتابب مەكتەپ ئالماا", main.rtb.Text);
+		Assert.Contains("كىتابب", File.ReadAllLines(main.custDictFile));
+		Assert.True(TestSupport.NewMainWindow().dict.ContainsKey("كىتابب"));
+	}
+
+	[Fact]
+	public void IgnoreAllSkipsEveryOccurrence()
+	{
+		Spellchecker sc = check("كىتابب ئالماا كىتابب ئالماا مەكتەپپ");
+		click(sc, "bIgnoreAll_Click");
+		Assert.Equal("ئالماا", main.rtb.SelectedText);
+		TestSupport.Get<RichTextBox>(sc, "rtbReplace").Text = "ئالما";
+		click(sc, "bReplaceAll_Click");
+		Assert.StartsWith("كىتابب ئالما كىتابب", main.rtb.Text);
+	}
+
+	[Fact]
+	public void ACleanDocumentShowsTheNoErrorNote()
+	{
+		Spellchecker sc = check("بىز ياخشى بالا");
+		Assert.Equal("ﺧﺎﺗﺎﻟﯩﻖ ﺗﯧﭙﯩﻠﻤﯩﺪﻯ.", TestSupport.Get<ListBox>(sc, "lbSuggestions").Items[0]);
+	}
+}

@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Xunit;
+
+// The forms share one X display and the settings folder, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+static class TestSupport
+{
+	const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+	// The program's settings and custom dictionary go to a folder of the tests' own.
+	static TestSupport()
+	{
+		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", NewDir());
+	}
+
+	public static string NewDir()
+	{
+		string d = Path.Combine(Path.GetTempPath(), "pe1test", Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(d);
+		return d;
+	}
+
+	public static RTB NewMainWindow()
+	{
+		return new RTB();
+	}
+
+	public static T Get<T>(object o, string field)
+	{
+		return (T)o.GetType().GetField(field, Any).GetValue(o);
+	}
+
+	public static void Set(object o, string field, object value)
+	{
+		o.GetType().GetField(field, Any).SetValue(o, value);
+	}
+
+	public static object Call(object o, string method, params object[] args)
+	{
+		return o.GetType().GetMethod(method, Any).Invoke(o, args);
+	}
+}
