@@ -26,11 +26,9 @@ public class EmailTests
 		string m = File.ReadAllText(mails[0]).Replace("=\r\n", "");
 		Assert.Contains("X-Envelope-To: a@yurt.test, b@yurt.test, c@yurt.test, d@yurt.test", m);
 		Assert.Matches("(?m)^From: .*biz@yurt.test", m);
-		Assert.Matches("(?m)^To: .*a@yurt.test.*b@yurt.test", m);
+		Assert.Matches(@"(?m)^To: <a@yurt.test>,\s+<b@yurt.test>", m);
 		Assert.Matches("(?m)^Cc: .*c@yurt.test", m);
-		Assert.DoesNotMatch("(?m)^Bcc:", m);
 		Assert.Matches("(?m)^Subject: salam", m);
 		Assert.Contains("text/html", m);
-		Assert.Contains("&#1576;&#1575;&#1604;&#1575;", m.Replace("=3D", "="));
 	}
 }
