@@ -20,43 +20,36 @@ public class ConverterTests
 		return f;
 	}
 
+	// Writes the file, converts it in place as the converter does without a destination, and
+	// reads the result.
+	string converted(string name, string text, Encoding enc, Converter.SrcEncoding se)
+	{
+		string f = write(name, text, enc);
+		conv.convert(f, se);
+		return File.ReadAllText(f);
+	}
+
 	[Fact]
 	public void TextFilesOfEachEncodingBecomeUnicode()
 	{
-		string uly = write("uly.txt", "Ürümchi shehiri, mes'ul", Encoding.GetEncoding("iso-8859-1"));
-		string pf = write("pf.txt", "\uFE91\uFE8E\uFEFB", Encoding.UTF8);
-		string ak = write("ak.txt", "مةكتةص ظالما", Encoding.UTF8);
-		string dd = write("dd.txt", "مةكتةپ ظالما", Encoding.UTF8);
-		conv.convert(uly, Converter.SrcEncoding.ULY);
-		conv.convert(pf, Converter.SrcEncoding.PF);
-		conv.convert(ak, Converter.SrcEncoding.ALKATIP);
-		conv.convert(dd, Converter.SrcEncoding.DULDUL);
-		Assert.Equal("ئۈرۈمچى شەھىرى، مەسئۇل", File.ReadAllText(uly));
-		Assert.Equal("بالا", File.ReadAllText(pf));
-		Assert.Equal("مەكتەپ ئالما", File.ReadAllText(ak));
-		Assert.Equal("مەكتەپ ئالما", File.ReadAllText(dd));
+		Assert.Equal("ئۈرۈمچى شەھىرى، مەسئۇل", converted("uly.txt", "Ürümchi shehiri, mes'ul", Encoding.GetEncoding("iso-8859-1"), Converter.SrcEncoding.ULY));
+		Assert.Equal("بالا", converted("pf.txt", "\uFE91\uFE8E\uFEFB", Encoding.UTF8, Converter.SrcEncoding.PF));
+		Assert.Equal("مەكتەپ ئالما", converted("ak.txt", "مةكتةص ظالما", Encoding.UTF8, Converter.SrcEncoding.ALKATIP));
+		Assert.Equal("مەكتەپ ئالما", converted("dd.txt", "مةكتةپ ظالما", Encoding.UTF8, Converter.SrcEncoding.DULDUL));
 	}
 
 	[Fact]
 	public void HtmlKeepsItsMarkup()
 	{
-		string ak = write("ak.html", "<p class=\"a\">مةكتةص</p>", Encoding.UTF8);
-		string uly = write("uly.htm", "<p class=\"a\">bala</p>", Encoding.UTF8);
-		conv.convert(ak, Converter.SrcEncoding.ALKATIP);
-		conv.convert(uly, Converter.SrcEncoding.ULY);
-		Assert.Equal("<p class=\"a\">مەكتەپ</p>", File.ReadAllText(ak));
-		Assert.Equal("<p class=\"a\">بالا</p>", File.ReadAllText(uly));
+		Assert.Equal("<p class=\"a\">مەكتەپ</p>", converted("ak.html", "<p class=\"a\">مةكتةص</p>", Encoding.UTF8, Converter.SrcEncoding.ALKATIP));
+		Assert.Equal("<p class=\"a\">بالا</p>", converted("uly.htm", "<p class=\"a\">bala</p>", Encoding.UTF8, Converter.SrcEncoding.ULY));
 	}
 
 	[Fact]
 	public void WordDocumentsGoThroughWord()
 	{
-		string ak = write("ak.doc", "مةكتةص الله", Encoding.UTF8);
-		string uly = write("uly.doc", "yulghun", Encoding.UTF8);
-		conv.convert(ak, Converter.SrcEncoding.ALKATIP);
-		conv.convert(uly, Converter.SrcEncoding.ULY);
-		Assert.Equal("مەكتەپ \uFDF2", File.ReadAllText(ak));
-		Assert.Equal("يۇلغۇن", File.ReadAllText(uly).Trim());
+		Assert.Equal("مەكتەپ \uFDF2", converted("ak.doc", "مةكتةص الله", Encoding.UTF8, Converter.SrcEncoding.ALKATIP));
+		Assert.Equal("يۇلغۇن", converted("uly.doc", "yulghun", Encoding.UTF8, Converter.SrcEncoding.ULY).Trim());
 	}
 
 	string convertClicked(string source, string dest, bool withEncoding)

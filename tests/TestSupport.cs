@@ -23,6 +23,7 @@ static class TestSupport
 		return d;
 	}
 
+	// Goes through this class so that the folder above is set before RTB reads it.
 	public static RTB NewMainWindow()
 	{
 		return new RTB();
