@@ -611,6 +611,7 @@ public class Converter:System.Windows.Forms.Form
 		ofd.DefaultExt = "*.rtf";
 		ofd.Filter = "ھۆججەت (*.rtf,*.doc,*.mdb,*.xls,*.html,*.asp,*.txt)|*.rtf;*.doc;*.mdb;*.xls;*.html;*.htm;*.asp;*.aspx;*.txt";
 		ofd.ValidateNames=false;
+		ofd.CheckFileExists=false;
 
 		if (ofd.ShowDialog() == DialogResult.OK && ofd.FileName.Length >0)
 		{
@@ -665,7 +666,7 @@ public class Converter:System.Windows.Forms.Form
 		else{
 			// Extensions are compared in lower case: "a.DOC" to "a_uni.doc" gives ".doc" and
 			// ".doc" and passes, while ".doc" to ".rtf" is rejected with a red message.
-			if(sarr.Length == 1){
+			if(sarr.Length == 1 && this.selectFile){
 				string src=tbSource.Text.Trim().ToLower();
 				string dest=tbDest.Text.Trim().ToLower();
 				int srcDot=src.LastIndexOf(".");
@@ -780,8 +781,8 @@ public class Converter:System.Windows.Forms.Form
 	}
 
 	/// <summary>
-	/// Dispatches one file by extension. The path is lowercased first, so matching ignores case,
-	/// and that lowercased path is what the helpers open and, without a destination, write to. An
+	/// Dispatches one file by extension, matched in lower case; the path itself is used as given
+	/// (a lowercased path names another file on a case-sensitive file system). An
 	/// unlisted extension does nothing; any exception is shown in full in a message box.
 	/// </summary>
 	public void convert(string fname, SrcEncoding se){
@@ -789,30 +790,31 @@ public class Converter:System.Windows.Forms.Form
 		lFilename.Refresh();
 		try {
 			FileInfo fi;
-			string filename=fname.ToLower();
+			string filename=fname;
 			fi=new FileInfo(filename);
+			string ext=Path.GetExtension(filename).ToLower();
 			// Sized in bytes here; only the text branch fills it in those units, the other helpers
 			// reset Maximum to characters, replacement steps or tables.
 			this.pbFile.Maximum=(int)fi.Length;
 
-			if(filename.EndsWith(".txt")){
+			if(ext == ".txt"){
 				this.convertText(filename, se);
 				pbFile.Value=(int)fi.Length;
 			}
-			else if(filename.EndsWith(".html") || filename.EndsWith(".htm")
-						  || filename.EndsWith(".asp") || filename.EndsWith(".aspx")){
+			else if(ext == ".html" || ext == ".htm"
+						  || ext == ".asp" || ext == ".aspx"){
 				this.convertHtml(filename, se);
 			}
-			else if(filename.EndsWith(".doc")){
+			else if(ext == ".doc"){
 				this.convertDoc(filename, se, false);
 			}
-			else if(filename.EndsWith(".mdb")){
+			else if(ext == ".mdb"){
 				this.convertDb(filename, se);
 			}
-			else if(filename.EndsWith(".xls")){
+			else if(ext == ".xls"){
 				this.convertDb(filename, se);
 			}
-			else if(filename.EndsWith(".rtf")){
+			else if(ext == ".rtf"){
 				this.convertRtf(filename, se);
 			}
 		}
@@ -1405,12 +1407,12 @@ public class Converter:System.Windows.Forms.Form
 		// Exact, case-sensitive substring replacements for ULY input, applied before scanning.
 		if(se == SrcEncoding.ULY){
 			text=text.Replace("<html>", "<html dir=\"rtl\">");
-			text=text.Replace("&eacute;", "?");
-			text=text.Replace("&Eacute;", "?");
-			text=text.Replace("&ouml;", "?");
-			text=text.Replace("&Ouml;", "?");
-			text=text.Replace("&Uuml;", "?");
-			text=text.Replace("&uuml;", "?");
+			text=text.Replace("&eacute;", "é");
+			text=text.Replace("&Eacute;", "É");
+			text=text.Replace("&ouml;", "ö");
+			text=text.Replace("&Ouml;", "Ö");
+			text=text.Replace("&Uuml;", "Ü");
+			text=text.Replace("&uuml;", "ü");
 			text=text.Replace("&#8217;", ""+Syntax.RCQUOTE);
 			text=text.Replace("&quot;UKIJ Tuz Tom&quot;", "&quot;UKIJ Tuz Tom&quot;");
 			text=text.Replace("class=\"MsoNormal\"", "style=\"font-family: UKIJ Tuz Tom\"");
@@ -1678,7 +1680,7 @@ public class Converter:System.Windows.Forms.Form
 		}
 		else{
 			bConvert.Enabled=true;
-			if(rtb.Text.IndexOf(';') != -1){
+			if(rtb.Text.IndexOf(';') != -1 || !this.selectFile){
 				bDest.Visible=false;
 				this.tbDest.Visible=false;
 			}

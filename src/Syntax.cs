@@ -421,6 +421,25 @@ public class CustomRichTextBox : RichTextBox
         return ret;
     }
 
+    /// <summary>
+    /// A copy of this box, text and formatting. Mono writes characters above U+00FF into Rtf as
+    /// \'XXX, which reads back as other letters: then the copy takes the plain text in this box's
+    /// font and colour.
+    /// </summary>
+    private CustomRichTextBox formattedCopy()
+    {
+        CustomRichTextBox copy = new CustomRichTextBox(MyParent);
+        copy.Rtf = this.Rtf;
+        if (copy.Text.TrimEnd('\n') != this.Text.TrimEnd('\n'))
+        {
+            copy.Text = this.Text;
+            copy.SelectAll();
+            copy.SelectionFont = this.Font;
+            copy.SelectionColor = this.ForeColor;
+        }
+        return copy;
+    }
+
     public string getHtml()
     {
         return getHtml(false);
@@ -443,8 +462,7 @@ public class CustomRichTextBox : RichTextBox
         // Working on a copy leaves this control's selection and caret untouched while every
         // character is selected in turn. The copy needs MyParent because the constructor reads its
         // syn.
-        CustomRichTextBox emptyRTB = new CustomRichTextBox(MyParent);
-        emptyRTB.Rtf = this.Rtf;
+        CustomRichTextBox emptyRTB = formattedCopy();
 
         string origText = emptyRTB.Text;
         // Empty text yields only the page skeleton, with no paragraph.
@@ -579,7 +597,7 @@ public class CustomRichTextBox : RichTextBox
             ch = origText[i];
             
             if (ch == '&')
-                t += "&amp";
+                t += "&amp;";
             else if (ch == '<')
                 t += "&lt;";
             else if (ch == '>')
@@ -822,8 +840,7 @@ public class CustomRichTextBox : RichTextBox
             font_folder_path = @"C:\winnt\fonts\";
         else
             font_folder_path = @"C:\windows\fonts\";
-        CustomRichTextBox emptyRTB = new CustomRichTextBox(MyParent);
-        emptyRTB.Rtf = this.Rtf;
+        CustomRichTextBox emptyRTB = formattedCopy();
         // Coordinates are in points with the origin at the bottom left. With a 72-point margin on
         // a 595 by 842 page, lines start at x = 523 and y = 770, and no run is placed left of x =
         // 72 or on a line below y = 72.

@@ -5,7 +5,7 @@ using Xunit;
 
 public class ConverterTests
 {
-	readonly string dir = TestSupport.NewDir().ToLower();
+	readonly string dir = TestSupport.NewDir();
 	readonly Converter conv;
 
 	public ConverterTests()
@@ -32,7 +32,7 @@ public class ConverterTests
 	[Fact]
 	public void TextFilesOfEachEncodingBecomeUnicode()
 	{
-		Assert.Equal("ئۈرۈمچى شەھىرى، مەسئۇل", converted("uly.txt", "Ürümchi shehiri, mes'ul", Encoding.GetEncoding("iso-8859-1"), Converter.SrcEncoding.ULY));
+		Assert.Equal("ئۈرۈمچى شەھىرى، مەسئۇل", converted("Uly.TXT", "Ürümchi shehiri, mes'ul", Encoding.GetEncoding("iso-8859-1"), Converter.SrcEncoding.ULY));
 		Assert.Equal("بالا", converted("pf.txt", "\uFE91\uFE8E\uFEFB", Encoding.UTF8, Converter.SrcEncoding.PF));
 		Assert.Equal("مەكتەپ ئالما", converted("ak.txt", "مةكتةص ظالما", Encoding.UTF8, Converter.SrcEncoding.ALKATIP));
 		Assert.Equal("مەكتەپ ئالما", converted("dd.txt", "مةكتةپ ظالما", Encoding.UTF8, Converter.SrcEncoding.DULDUL));
@@ -42,7 +42,7 @@ public class ConverterTests
 	public void HtmlKeepsItsMarkup()
 	{
 		Assert.Equal("<p class=\"a\">مەكتەپ</p>", converted("ak.html", "<p class=\"a\">مةكتةص</p>", Encoding.UTF8, Converter.SrcEncoding.ALKATIP));
-		Assert.Equal("<p class=\"a\">بالا</p>", converted("uly.htm", "<p class=\"a\">bala</p>", Encoding.UTF8, Converter.SrcEncoding.ULY));
+		Assert.Equal("<p class=\"a\">بالا مېنىڭ</p>", converted("uly.htm", "<p class=\"a\">bala m&eacute;ning</p>", Encoding.UTF8, Converter.SrcEncoding.ULY));
 	}
 
 	[Fact]
@@ -52,7 +52,7 @@ public class ConverterTests
 		Assert.Equal("يۇلغۇن", converted("uly.doc", "yulghun", Encoding.UTF8, Converter.SrcEncoding.ULY).Trim());
 	}
 
-	string convertClicked(string source, string dest, bool withEncoding)
+	static string convertClicked(Converter conv, string source, string dest, bool withEncoding)
 	{
 		TestSupport.Get<RichTextBox>(conv, "tbSource").Text = source;
 		TestSupport.Get<RichTextBox>(conv, "tbDest").Text = dest;
@@ -65,9 +65,19 @@ public class ConverterTests
 	public void ConvertRefusesWithoutEncodingOrWithAnotherType()
 	{
 		string src = write("a.txt", "مةكتةص", Encoding.UTF8);
-		Assert.Equal("مەنبە كود شەكلىنى تاللاڭ!", convertClicked(src, "", false));
-		Assert.StartsWith("ھۆججەتلەرنىڭ تىپى ئوخشاش بولۇشى كېرەك.", convertClicked(src, Path.Combine(dir, "b.html"), true));
+		Assert.Equal("مەنبە كود شەكلىنى تاللاڭ!", convertClicked(conv, src, "", false));
+		Assert.StartsWith("ھۆججەتلەرنىڭ تىپى ئوخشاش بولۇشى كېرەك.", convertClicked(conv, src, Path.Combine(dir, "b.html"), true));
 		Assert.Equal("مةكتةص", File.ReadAllText(src));
 		Assert.False(File.Exists(Path.Combine(dir, "b.html")));
+	}
+
+	[Fact]
+	public void FolderOfOneFileIsConvertedInPlace()
+	{
+		Converter folder = new Converter("ئايلاندۇرۇش", TestSupport.NewMainWindow(), false);
+		string src = write("a.txt", "مةكتةص", Encoding.UTF8);
+		TestSupport.CloseNextMessageBox();
+		convertClicked(folder, src, "", true);
+		Assert.Equal("مەكتەپ", File.ReadAllText(src));
 	}
 }

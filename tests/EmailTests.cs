@@ -30,5 +30,6 @@ public class EmailTests
 		Assert.Matches("(?m)^Cc: .*c@yurt.test", m);
 		Assert.Matches("(?m)^Subject: salam", m);
 		Assert.Contains("text/html", m);
+		Assert.Contains("&#1576;&#1575;&#1604;&#1575;", m);
 	}
 }

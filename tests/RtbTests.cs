@@ -34,6 +34,14 @@ public class RtbTests
 		Assert.Equal("\uFE91\uFE8E\uFEFB A", File.ReadAllText(f).TrimEnd());
 	}
 
+	[Fact]
+	public void ExportedPageHoldsTheTextWithItsMarkupEscaped()
+	{
+		main.rtb.Text = "بالا & <b>";
+		string page = main.rtb.getHtml();
+		Assert.Contains("بالا &amp; &lt;b&gt;", page);
+	}
+
 	void findNext(string s, bool reverse)
 	{
 		TestSupport.Set(main, "lastSearched", s);

@@ -43,4 +43,23 @@ static class TestSupport
 	{
 		return o.GetType().GetMethod(method, Any).Invoke(o, args);
 	}
+
+	// Closes the next message box the program shows, which would otherwise wait for a click.
+	public static void CloseNextMessageBox()
+	{
+		System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
+		t.Interval = 100;
+		t.Tick += delegate
+		{
+			foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms)
+			{
+				if (f.GetType().Name.Contains("MessageBox"))
+				{
+					t.Stop();
+					f.BeginInvoke(new Action(f.Close));
+				}
+			}
+		};
+		t.Start();
+	}
 }
