@@ -97,6 +97,7 @@ public class Spellchecker : System.Windows.Forms.Form
       InitializeComponent();
       rtbReplace.KeyPress += new System.Windows.Forms.KeyPressEventHandler(proc_kp);
       rtbContext.BackColor = System.Drawing.Color.FromArgb(249, 249, 249);
+      rtbContext.WordWrap = false;
       lbSuggestions.DoubleClick += new System.EventHandler(this.lbSuggestions_DoubleClick);
       startIndex = start;
       spellcheck();
@@ -736,8 +737,8 @@ public class Spellchecker : System.Windows.Forms.Form
 
    /// <summary>
    /// Moves startIndex back to the word's start and searches from one character before it. It
-   /// replaces the text only if the match begins within the word's span, because Find selects what
-   /// it matches. Example: word at 40 with length 5 searches from 39 and accepts a start below 44.
+   /// selects and replaces the match only if the match begins within the word's span. Example:
+   /// word at 40 with length 5 searches from 39 and accepts a start below 44.
    /// The next check then resumes at the word's start, so the replacement is checked too.
    /// </summary>
    private void bReplace_Click(System.Object sender, System.EventArgs e)
@@ -753,7 +754,7 @@ public class Spellchecker : System.Windows.Forms.Form
       else
       {
         start = rtb.Find(curWord, curInd, System.Windows.Forms.RichTextBoxFinds.None);
-        if(start != -1 && start < curInd + curWord.Length) { rtb.SelectedText = replWithWord; }
+        if(start != -1 && start < curInd + curWord.Length) { rtb.Select(start, curWord.Length); rtb.SelectedText = replWithWord; }
         else { startIndex = curInd; }
         spellcheck();
       }
@@ -778,6 +779,7 @@ public class Spellchecker : System.Windows.Forms.Form
        {
         if(newStart >= start) break;
         newStart = start;
+        rtb.Select(start, curWord.Length);
         rtb.SelectedText = replWithWord;
         start = rtb.Find(curWord, start+replWithWord.Length, System.Windows.Forms.RichTextBoxFinds.WholeWord);
         }

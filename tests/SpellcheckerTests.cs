@@ -38,12 +38,13 @@ public class SpellcheckerTests
 	[Fact]
 	public void IgnoreAllSkipsEveryOccurrence()
 	{
-		Spellchecker sc = check("كىتابب ئالماا كىتابب ئالماا مەكتەپپ");
+		Spellchecker sc = check("قەلەمم ئالماا قەلەمم ئالماا مەكتەپپ بالا");
 		click(sc, "bIgnoreAll_Click");
 		Assert.Equal("ئالماا", main.rtb.SelectedText);
 		TestSupport.Get<RichTextBox>(sc, "rtbReplace").Text = "ئالما";
 		click(sc, "bReplaceAll_Click");
-		Assert.StartsWith("كىتابب ئالما كىتابب", main.rtb.Text);
+		Assert.Equal("قەلەمم ئالما قەلەمم ئالما مەكتەپپ بالا", main.rtb.Text);
+		Assert.Equal("مەكتەپپ", main.rtb.SelectedText);
 	}
 
 	[Fact]
