@@ -57,6 +57,7 @@ public class RTB : System.Windows.Forms.Form
 	private bool findWhole, findReverse;
 	private string dataDir;
 	private int untitled = 0;
+	private InputMode imode = InputMode.Uyghur;
 
 	public RTB()
 	{
@@ -281,6 +282,7 @@ public class RTB : System.Windows.Forms.Form
 		b.HideSelection = false;
 		b.AcceptsTab = true;
 		b.TextChanged += new EventHandler(box_TextChanged);
+		b.KeyPress += new KeyPressEventHandler(box_KeyPress);
 		TabPage p = new TabPage("نامسىز " + (++untitled));
 		p.Controls.Add(b);
 		tabs.TabPages.Add(p);
@@ -296,6 +298,32 @@ public class RTB : System.Windows.Forms.Form
 		b.shouldPaint = false;
 		b.HighlightCurrentLine();
 		b.shouldPaint = true;
+	}
+
+	/// <summary>
+	/// Maps keys as Find's box does, in one mode for the whole window: Ctrl-K switches it. Uyghur
+	/// mode types Latin letters and '/' as Uyghur letters and '_' as U+200F and '-'; English mode
+	/// types a Uyghur letter as its Latin key.
+	/// </summary>
+	private void box_KeyPress(object sender, KeyPressEventArgs e)
+	{
+		CustomRichTextBox b = (CustomRichTextBox)sender;
+		char c = e.KeyChar;
+		if (ModifierKeys == Keys.Control && c == 11)
+			imode = imode == InputMode.Uyghur ? InputMode.English : InputMode.Uyghur;
+		else if (imode == InputMode.English)
+		{
+			if (!syn.isInUyghurRange(c) || syn.codeToKey(c) == 0)
+				return;
+			b.SelectedText = "" + (char)syn.codeToKey(c);
+		}
+		else if (c == '_')
+			b.SelectedText = "\u200F-";
+		else if (syn.isalpha(c) || c == '/')
+			b.SelectedText = "" + (syn.keyToCode(c) == 0 ? c : (char)syn.keyToCode(c));
+		else
+			return;
+		e.Handled = true;
 	}
 
 	private void setFile(TabPage p, string fname)

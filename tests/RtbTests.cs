@@ -63,4 +63,20 @@ public class RtbTests
 		Assert.Equal(0, main.rtb.SelectionStart);
 		Assert.Equal("«كىتاب» تېپىلمىدى.", TestSupport.Get<ToolStripStatusLabel>(main, "lStatus").Text);
 	}
+
+	void type(string keys)
+	{
+		foreach (char c in keys)
+			TestSupport.Call(main.rtb, "OnKeyPress", new KeyPressEventArgs(c));
+	}
+
+	[Fact]
+	public void KeysTypeUyghurLettersAndLatinOnesInEnglishMode()
+	{
+		type("khtfb_");
+		Assert.Equal("كىتاب\u200F-", main.rtb.Text);
+		TestSupport.Set(main, "imode", InputMode.English);
+		type("ب");
+		Assert.Equal("كىتاب\u200F-b", main.rtb.Text);
+	}
 }
