@@ -995,7 +995,22 @@ public class Converter:System.Windows.Forms.Form
 			rtb.Text=uTxt;
 			rtb.SelectAll();
 			rtb.SelectionFont=bigf;
-			rtb.SaveFile(dest);
+			// Mono writes each character above U+00FF as \' and its 3 or 4 hex digits, which no
+			// RTF reader takes: in the order of the text, each goes out as \uN? instead.
+			string rtf=rtb.Rtf;
+			StringBuilder sb=new StringBuilder();
+			int p=0;
+			foreach(char c in rtb.Text){
+				if(c<=0xFF)
+					continue;
+				string x="\\'"+((int)c).ToString("X");
+				int q=rtf.IndexOf(x, p, StringComparison.Ordinal);
+				if(q<0)
+					break;
+				sb.Append(rtf, p, q-p).Append("\\u"+(short)c+"?");
+				p=q+x.Length;
+			}
+			File.WriteAllText(dest, sb.Append(rtf, p, rtf.Length-p).ToString());
 		}
 		catch(System.Exception){
 		}
@@ -1399,7 +1414,7 @@ public class Converter:System.Windows.Forms.Form
 				string rep=(string)oh.reps[key];
 				if(search.Length > 0 && rep.Length >0){
 					string regex="(<[^>]*)("+search+")([^>]*>)";
-					text=Regex.Replace(text, regex, "$1"+rep+"$3", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+					text=Regex.Replace(text, regex, "${1}"+rep+"${3}", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 				}
 			}
 		}

@@ -46,6 +46,25 @@ public class ConverterTests
 	}
 
 	[Fact]
+	public void TagReplacementsKeepTheTagAroundThem()
+	{
+		ConverterOptionHolder oh = new ConverterOptionHolder();
+		oh.reps["10pt"] = "14pt";
+		TestSupport.Set(conv, "oh", oh);
+		Assert.Equal("<span style=\"font-size:14pt\">مەكتەپ</span>", converted("tag.html", "<span style=\"font-size:10pt\">مةكتةص</span>", Encoding.UTF8, Converter.SrcEncoding.ALKATIP));
+	}
+
+	[Fact]
+	public void RtfFilesAreWrittenAsRtfThatReadsBack()
+	{
+		string f = write("ak.rtf", @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\f0 \u1605?\u1577?\u1603?\u1578?\u1577?\u1589?2 \u1592?\u1575?\u1604?\u1605?\u1575?}", Encoding.ASCII);
+		conv.convert(f, Converter.SrcEncoding.ALKATIP);
+		RichTextBox box = new RichTextBox();
+		box.LoadFile(f, RichTextBoxStreamType.RichText);
+		Assert.Equal("مەكتەپ2 ئالما", box.Text.TrimEnd());
+	}
+
+	[Fact]
 	public void WordDocumentsGoThroughWord()
 	{
 		Assert.Equal("مەكتەپ \uFDF2", converted("ak.doc", "مةكتةص الله", Encoding.UTF8, Converter.SrcEncoding.ALKATIP));
