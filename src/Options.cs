@@ -150,8 +150,8 @@ public class Options : System.Windows.Forms.Form
 	}
 
 	/// <summary>
-	/// Writes back each value that differs from the holder's; a value that does not parse keeps
-	/// the old one. The replacement table is taken whole from the grid, empty searches left out.
+	/// Writes back each value that differs from the holder's; a value that does not parse, or a
+	/// font size that is not above zero, keeps the old one. The replacement table is taken whole from the grid, empty searches left out.
 	/// </summary>
 	private void bOK_Click(object sender, EventArgs e)
 	{
@@ -169,6 +169,8 @@ public class Options : System.Windows.Forms.Form
 			{
 				try { v = Convert.ChangeType(c.Text, fi.FieldType, CultureInfo.InvariantCulture); }
 				catch (Exception) { continue; }
+				if (v is float && !((float)v > 0))
+					continue;
 			}
 			if (!v.Equals(fi.GetValue(holder)))
 			{

@@ -208,11 +208,13 @@ public class RTB : System.Windows.Forms.Form
 	}
 
 	/// <summary>
-	/// Applies the settings that outlive a box: the menu font, the Win2k switch and the autosave
-	/// period (0 minutes turns autosave off).
+	/// Applies the settings that outlive a box: the menu font, the Win2k switch, the autosave
+	/// period (0 minutes turns autosave off) and the ULY delimiters of syn and syn2.
 	/// </summary>
 	private void applySettings()
 	{
+		syn.begdelim = syn2.begdelim = mySettings.begdelim;
+		syn.enddelim = syn2.enddelim = mySettings.enddelim;
 		reverseInWin2K = mySettings.reverseInWin2k;
 		menuFontName = mySettings.miFontName;
 		Font = menu.Font = status.Font = new Font(mySettings.miFontName, mySettings.miFontSize);

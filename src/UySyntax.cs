@@ -35,7 +35,7 @@ public class Syntax
 	const string ulyLetters = "abdefghijklmnopqrstuvwxyzéöü";
 	const string ulyArabic = "ابدەفگھىجكلمنوپقرستۇۋۋخيزېۆۈ";
 	const string ulyVowels = "aeéioöuü";
-	private char begdelim, enddelim;
+	public char begdelim, enddelim;
 	private Dictionary<char, string> fromPF = new Dictionary<char, string>();
 
 	public Syntax()

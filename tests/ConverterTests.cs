@@ -39,6 +39,18 @@ public class ConverterTests
 	}
 
 	[Fact]
+	public void UlyTextBetweenTheDelimitersOfTheSettingsStaysAsWritten()
+	{
+		RTB main = TestSupport.NewMainWindow();
+		main.mySettings.begdelim = '[';
+		main.mySettings.enddelim = ']';
+		TestSupport.Call(main, "applySettings");
+		string f = write("delim.txt", "[abc] kitab", Encoding.GetEncoding("iso-8859-1"));
+		new Converter("ئايلاندۇرۇش", main, true).convert(f, Converter.SrcEncoding.ULY);
+		Assert.Equal("abc كىتاب", File.ReadAllText(f));
+	}
+
+	[Fact]
 	public void HtmlKeepsItsMarkup()
 	{
 		Assert.Equal("<p class=\"a\">مەكتەپ</p>", converted("ak.html", "<p class=\"a\">مةكتةص</p>", Encoding.UTF8, Converter.SrcEncoding.ALKATIP));
