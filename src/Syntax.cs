@@ -423,8 +423,8 @@ public class CustomRichTextBox : RichTextBox
 
     /// <summary>
     /// A copy of this box, text and formatting. Mono writes characters above U+00FF into Rtf as
-    /// \'XXX, which reads back as other letters: then the copy takes the plain text in this box's
-    /// font and colour.
+    /// \'XXX, which reads back as other letters: then the copy takes the plain text, and each
+    /// character's font and colour from this box, whose selection is put back afterwards.
     /// </summary>
     private CustomRichTextBox formattedCopy()
     {
@@ -433,9 +433,15 @@ public class CustomRichTextBox : RichTextBox
         if (copy.Text.TrimEnd('\n') != this.Text.TrimEnd('\n'))
         {
             copy.Text = this.Text;
-            copy.SelectAll();
-            copy.SelectionFont = this.Font;
-            copy.SelectionColor = this.ForeColor;
+            int start = SelectionStart, length = SelectionLength;
+            for (int i = 0; i < TextLength; i++)
+            {
+                Select(i, 1);
+                copy.Select(i, 1);
+                copy.SelectionFont = SelectionFont;
+                copy.SelectionColor = SelectionColor;
+            }
+            Select(start, length);
         }
         return copy;
     }
@@ -948,7 +954,7 @@ public class CustomRichTextBox : RichTextBox
                     else
                         pfont = ekran;
                     cb.SetFontAndSize(pfont, pfsize);
-                    cb.SetRgbColorFillF((float)pfcolor.R, (float)pfcolor.G, (float)pfcolor.B);
+                    cb.SetRgbColorFill(pfcolor.R, pfcolor.G, pfcolor.B);
                     b = sc;
                     wy = pfsize * leading;
                 }
@@ -992,7 +998,7 @@ public class CustomRichTextBox : RichTextBox
                             y = currpageHeight;
                             cb.BeginText();
                             cb.SetFontAndSize(pfont, pfsize);
-                            cb.SetRgbColorFillF((float)pfcolor.R, (float)pfcolor.G, (float)pfcolor.B);
+                            cb.SetRgbColorFill(pfcolor.R, pfcolor.G, pfcolor.B);
                         }
                         y -= wy;
                         x = currpageWidth;
@@ -1007,7 +1013,7 @@ public class CustomRichTextBox : RichTextBox
                     if (!color.Equals(pfcolor))
                     {
                         pfcolor = color;
-                        cb.SetRgbColorFillF((float)pfcolor.R, (float)pfcolor.G, (float)pfcolor.B);
+                        cb.SetRgbColorFill(pfcolor.R, pfcolor.G, pfcolor.B);
                     }
 
                     if (size != pfsize)
@@ -1058,7 +1064,7 @@ public class CustomRichTextBox : RichTextBox
                                 y = currpageHeight;
                                 cb.BeginText();
                                 cb.SetFontAndSize(pfont, pfsize);
-                                cb.SetRgbColorFillF((float)pfcolor.R, (float)pfcolor.G, (float)pfcolor.B);
+                                cb.SetRgbColorFill(pfcolor.R, pfcolor.G, pfcolor.B);
                             }
                             y -= wy;
                             x = currpageWidth;
@@ -1087,7 +1093,7 @@ public class CustomRichTextBox : RichTextBox
                         y = currpageHeight;
                         cb.BeginText();
                         cb.SetFontAndSize(pfont, pfsize);
-                        cb.SetRgbColorFillF((float)pfcolor.R, (float)pfcolor.G, (float)pfcolor.B);
+                        cb.SetRgbColorFill(pfcolor.R, pfcolor.G, pfcolor.B);
                     }
                     y -= wy;
                     x = currpageWidth;

@@ -42,6 +42,15 @@ public class RtbTests
 		Assert.Contains("بالا &amp; &lt;b&gt;", page);
 	}
 
+	[Fact]
+	public void ExportedPageKeepsTheColourOfAUyghurWord()
+	{
+		main.rtb.Text = "بىز بالا";
+		main.rtb.Select(4, 4);
+		main.rtb.SelectionColor = System.Drawing.Color.Red;
+		Assert.Contains("<font color=\"#FF0000\">بالا", main.rtb.getHtml());
+	}
+
 	void findNext(string s, bool reverse)
 	{
 		TestSupport.Set(main, "lastSearched", s);
