@@ -151,7 +151,8 @@ public class Options : System.Windows.Forms.Form
 
 	/// <summary>
 	/// Writes back each value that differs from the holder's; a value that does not parse, or a
-	/// font size that is not above zero, keeps the old one. The replacement table is taken whole from the grid, empty searches left out.
+	/// font size that is not above zero, keeps the old one. The replacement table is taken whole
+	/// from the grid, empty searches left out.
 	/// </summary>
 	private void bOK_Click(object sender, EventArgs e)
 	{

@@ -311,18 +311,19 @@ public class RTB : System.Windows.Forms.Form
 	{
 		CustomRichTextBox b = (CustomRichTextBox)sender;
 		char c = e.KeyChar;
+		int k = imode == InputMode.English ? syn.codeToKey(c) : syn.keyToCode(c);
 		if (ModifierKeys == Keys.Control && c == 11)
 			imode = imode == InputMode.Uyghur ? InputMode.English : InputMode.Uyghur;
 		else if (imode == InputMode.English)
 		{
-			if (!syn.isInUyghurRange(c) || syn.codeToKey(c) == 0)
+			if (!syn.isInUyghurRange(c) || k == 0)
 				return;
-			b.SelectedText = "" + (char)syn.codeToKey(c);
+			b.SelectedText = "" + (char)k;
 		}
 		else if (c == '_')
 			b.SelectedText = "\u200F-";
 		else if (syn.isalpha(c) || c == '/')
-			b.SelectedText = "" + (syn.keyToCode(c) == 0 ? c : (char)syn.keyToCode(c));
+			b.SelectedText = "" + (k == 0 ? c : (char)k);
 		else
 			return;
 		e.Handled = true;

@@ -434,6 +434,7 @@ public class CustomRichTextBox : RichTextBox
         {
             copy.Text = this.Text;
             int start = SelectionStart, length = SelectionLength;
+            shouldPaint = false;
             for (int i = 0; i < TextLength; i++)
             {
                 Select(i, 1);
@@ -442,6 +443,7 @@ public class CustomRichTextBox : RichTextBox
                 copy.SelectionColor = SelectionColor;
             }
             Select(start, length);
+            shouldPaint = true;
         }
         return copy;
     }
