@@ -748,7 +748,8 @@ public class Converter:System.Windows.Forms.Form
 		this.Refresh();
 		
 		// First pass sums the sizes of the files that exist to set the total bar's maximum;
-		// missing paths add nothing and are skipped in the second pass too.
+		// missing paths, and empty ones such as a trailing ';' leaves, add nothing and are
+		// skipped in the second pass too.
 		foreach(string fname in sarr){
 			try {
 				FileInfo fi=new FileInfo(fname);
@@ -759,13 +760,16 @@ public class Converter:System.Windows.Forms.Form
 			catch (IOException)
 			{
 			}
+			catch (ArgumentException)
+			{
+			}
 		}
 		
 		this.pbTotal.Maximum=total;
 		this.pbTotal.Value=0;
 
 		// The total bar advances by a file's size only after that file is converted; an
-		// IOException skips the file without any message.
+		// IOException or an empty path skips the file without any message.
 		foreach(string fname in sarr){
 			try {
 				FileInfo fi=new FileInfo(fname);
@@ -775,6 +779,9 @@ public class Converter:System.Windows.Forms.Form
 				}
 			}
 			catch (IOException)
+			{
+			}
+			catch (ArgumentException)
 			{
 			}
 		}

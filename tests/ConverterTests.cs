@@ -103,6 +103,15 @@ public class ConverterTests
 	}
 
 	[Fact]
+	public void AnEmptyPathInTheSourceListIsSkipped()
+	{
+		string src = write("a.txt", "مةكتةص", Encoding.UTF8);
+		TestSupport.CloseNextMessageBox();
+		convertClicked(conv, src + ";;", "", true);
+		Assert.Equal("مەكتەپ", File.ReadAllText(src));
+	}
+
+	[Fact]
 	public void FolderOfOneFileIsConvertedInPlace()
 	{
 		Converter folder = new Converter("ئايلاندۇرۇش", TestSupport.NewMainWindow(), false);
