@@ -1459,7 +1459,8 @@ public class Converter:System.Windows.Forms.Form
 		int count2=0;
 		pbFile.Maximum=text.Length;
 		for(int m=0;m<text.Length;m++){
-			// An exception on one character is swallowed and scanning continues with the next.
+			// An exception on one character, such as a reference too large to parse, keeps that
+			// reference as written, and scanning continues with the next character.
 			try{
 			this.pbFile.Value=m;
 			char c=text[m];
@@ -1476,8 +1477,9 @@ public class Converter:System.Windows.Forms.Form
 				}
 				else{
 					// '<' first flushes the pending text run through the converter, so text and
-					// markup keep their order in ca.
-					if(c == '<'){
+					// markup keep their order in ca. After the digits of a reference it is left
+					// to end that reference below.
+					if(c == '<' && !inSqn && !inSqd){
 						if(count2 > 0)
 						{
 							temp=new string(cb, 0, count2);
@@ -1495,6 +1497,22 @@ public class Converter:System.Windows.Forms.Form
 				}
 			}
 			if(inSq){
+				// A numeric reference ends at the first character that is not one of its digits:
+				// without its ';' the digits stay as written and that character is scanned again.
+				if(c != ';' && (inSqn && !Uri.IsHexDigit(c) || inSqd && !(c < 128 && Char.IsDigit(c)))){
+					temp=ns+hs;
+					for(int n=0;n<temp.Length;n++){
+						ca[count++]=temp[n];
+					}
+					ns="";
+					hs="";
+					inSq=false;
+					inSqh=false;
+					inSqn=false;
+					inSqd=false;
+					m--;
+					continue;
+				}
 				if(inSqh){
                     // First character after "&#": x or X starts a hex reference; an ASCII digit
                     // starts a decimal one and is not copied yet; anything else ends reference
@@ -1640,10 +1658,26 @@ public class Converter:System.Windows.Forms.Form
 					}
 				}
 			}
-			catch (System.Exception){}
+			catch (System.Exception){
+				temp=ns+hs+text[m];
+				for(int n=0;n<temp.Length;n++){
+					ca[count++]=temp[n];
+				}
+				ns="";
+				hs="";
+				inSq=false;
+				inSqh=false;
+				inSqn=false;
+				inSqd=false;
+			}
 		}
-		// Converts any text left after the last tag or reference.
+		// Converts any text left after the last tag or reference; the digits of a reference that
+		// the text ends in stay as written.
 		try{
+		temp=ns+hs;
+		for(int n=0;n<temp.Length;n++){
+			ca[count++]=temp[n];
+		}
 		if(count2 > 0){
 			temp=new string(cb, 0, count2);
 			temp=getUyStrEnc(temp, se);

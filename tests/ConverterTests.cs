@@ -58,6 +58,13 @@ public class ConverterTests
 	}
 
 	[Fact]
+	public void HtmlReferencesWithoutTheirSemicolonOrTooLargeStayAsWritten()
+	{
+		Assert.Equal("<p>&#1577 مەكتەپ &#x629</p>", converted("ref.html", "<p>&#1577 مةكتةص &#x629</p>", Encoding.UTF8, Converter.SrcEncoding.ALKATIP));
+		Assert.Equal("<p>&#99999999999; مەكتەپ</p>", converted("big.html", "<p>&#99999999999; مةكتةص</p>", Encoding.UTF8, Converter.SrcEncoding.ALKATIP));
+	}
+
+	[Fact]
 	public void TagReplacementsKeepTheTagAroundThem()
 	{
 		ConverterOptionHolder oh = new ConverterOptionHolder();
