@@ -1504,12 +1504,8 @@ public class Converter:System.Windows.Forms.Form
 					for(int n=0;n<temp.Length;n++){
 						ca[count++]=temp[n];
 					}
-					ns="";
-					hs="";
-					inSq=false;
-					inSqh=false;
-					inSqn=false;
-					inSqd=false;
+					ns=hs="";
+					inSq=inSqh=inSqn=inSqd=false;
 					m--;
 					continue;
 				}
@@ -1663,12 +1659,8 @@ public class Converter:System.Windows.Forms.Form
 				for(int n=0;n<temp.Length;n++){
 					ca[count++]=temp[n];
 				}
-				ns="";
-				hs="";
-				inSq=false;
-				inSqh=false;
-				inSqn=false;
-				inSqd=false;
+				ns=hs="";
+				inSq=inSqh=inSqn=inSqd=false;
 			}
 		}
 		// Converts any text left after the last tag or reference; the digits of a reference that
