@@ -301,11 +301,13 @@ public class Spellchecker : System.Windows.Forms.Form
    /// <summary>
    /// Applies the double-clicked suggestion at once. Under Win2k the list holds display forms, so
    /// it first reverses the item if needed and then converts it back to plain letters, the reverse
-   /// of the order used when the list was filled.
+   /// of the order used when the list was filled. Suggestions are dictionary words: a double click
+   /// on a note in the list, or on no item, changes nothing.
    /// </summary>
    private void lbSuggestions_DoubleClick(object sender, System.EventArgs e)
    {
       string curStr = (string) lbSuggestions.SelectedItem;
+      if(curStr == null) return;
       if(MyParent.isWin2k)
       {
          if (MyParent.reverseInWin2K)
@@ -314,6 +316,7 @@ public class Spellchecker : System.Windows.Forms.Form
          }
          curStr = syn.getUyStrFromPF(curStr);
       }
+      if(!dict.ContainsKey(curStr)) return;
       rtbReplace.Text = curStr;
       bReplace_Click(null, null);
    }

@@ -48,6 +48,25 @@ public class SpellcheckerTests
 	}
 
 	[Fact]
+	public void DoubleClickingTheListAppliesOnlyASuggestion()
+	{
+		Spellchecker sc = check("بالا قققق ئالماا بالا");
+		TestSupport.CloseNextMessageBox();
+		ListBox list = TestSupport.Get<ListBox>(sc, "lbSuggestions");
+		Assert.Single(list.Items);
+		list.SelectedIndex = 0;
+		click(sc, "lbSuggestions_DoubleClick");
+		list.SelectedIndex = -1;
+		click(sc, "lbSuggestions_DoubleClick");
+		Assert.Equal("بالا قققق ئالماا بالا", main.rtb.Text);
+		click(sc, "bIgnore_Click");
+		string first = (string)list.Items[0];
+		list.SelectedIndex = 0;
+		click(sc, "lbSuggestions_DoubleClick");
+		Assert.Equal("بالا قققق " + first + " بالا", main.rtb.Text);
+	}
+
+	[Fact]
 	public void ACleanDocumentShowsTheNoErrorNote()
 	{
 		Spellchecker sc = check("بىز ياخشى بالا");
