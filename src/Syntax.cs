@@ -279,8 +279,8 @@ public class CustomRichTextBox : RichTextBox
                 shead = shead.ToLower();
                 if (shead.IndexOf("<html") < 0 && shead.IndexOf("<body") < 0)
                 {
-                    string left = "HTML" + this.syn.getUyStrFromUKY(" belgiliri tеpilmidi, qoshup qoyaymu?", false);
-                    DialogResult dr = UyMessageBox.Show("ھۆججەتنى ساقلامسىز؟", MessageBoxButtons.YesNoCancel);
+                    string left = "HTML" + this.syn.getUyStrFromUKY(" belgiliri tépilmidi, qoshup qoyaymu?", false);
+                    DialogResult dr = UyMessageBox.Show(left, MessageBoxButtons.YesNoCancel);
                     // Yes wraps the body in a right-to-left UTF-8 page and also puts the wrapped
                     // text back into the control. No writes the body without a wrapper. Cancel
                     // returns false before anything is written.

@@ -35,6 +35,15 @@ public class RtbTests
 	}
 
 	[Fact]
+	public void APageWithoutItsTagsAsksWhetherToAddThem()
+	{
+		main.rtb.Text = "بالا";
+		TestSupport.CloseNextMessageBox();
+		Assert.False(main.rtb.SaveAsHtml(Path.Combine(dir, "a.html")));
+		Assert.Equal("HTML بەلگىلىرى تېپىلمىدى، قوشۇپ قويايمۇ؟", TestSupport.LastMessage);
+	}
+
+	[Fact]
 	public void ExportedPageHoldsTheTextWithItsMarkupEscaped()
 	{
 		main.rtb.Text = "بالا & <b>";

@@ -44,6 +44,9 @@ static class TestSupport
 		return o.GetType().GetMethod(method, Any).Invoke(o, args);
 	}
 
+	// The text of the message box that CloseNextMessageBox closed last.
+	public static string LastMessage;
+
 	// Closes the next message box the program shows, which would otherwise wait for a click.
 	public static void CloseNextMessageBox()
 	{
@@ -56,6 +59,7 @@ static class TestSupport
 				if (f.GetType().Name.Contains("MessageBox"))
 				{
 					t.Stop();
+					LastMessage = Get<string>(f, "msgbox_text");
 					f.BeginInvoke(new Action(f.Close));
 				}
 			}
