@@ -432,11 +432,14 @@ public class CustomRichTextBox : RichTextBox
         copy.Rtf = this.Rtf;
         if (copy.Text.TrimEnd('\n') != this.Text.TrimEnd('\n'))
         {
-            copy.Text = this.Text;
+            string text = copy.Text = this.Text;
             int start = SelectionStart, length = SelectionLength;
             shouldPaint = false;
             for (int i = 0; i < TextLength; i++)
             {
+                // Mono fails on the line break of an empty line: line breaks keep the copy's own.
+                if (text[i] == '\n')
+                    continue;
                 Select(i, 1);
                 copy.Select(i, 1);
                 copy.SelectionFont = SelectionFont;
