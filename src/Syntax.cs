@@ -928,7 +928,7 @@ public class CustomRichTextBox : RichTextBox
             for (int i = 0; i < emptyRTB.Text.Length; i++)
             {
                 // Maximum is reassigned on every pass. Value runs from 0 to length minus one and
-                // is reset to 0 at the end, unless a document or IO error returns first.
+                // is reset to 0 at the end, unless an error returns first.
                 progressBar.Maximum = emptyRTB.Text.Length;
                 progressBar.Value = i;
                 emptyRTB.SelectionStart = i;
@@ -1124,6 +1124,7 @@ public class CustomRichTextBox : RichTextBox
         catch (Exception e0)
         {
             System.Windows.Forms.MessageBox.Show(e0.ToString());
+            return (false);
         }
         progressBar.Value = 0;
         return (true);

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
 using Xunit;
@@ -49,6 +50,8 @@ public class RtbTests
 		main.rtb.Text = "بالا & <b>";
 		string page = main.rtb.getHtml();
 		Assert.Contains("بالا &amp; &lt;b&gt;", page);
+		main.rtb.Text = "بالا\n\nئالما";
+		Assert.Contains("ئالما", main.rtb.getHtml());
 	}
 
 	[Fact]
@@ -58,6 +61,23 @@ public class RtbTests
 		main.rtb.Select(4, 4);
 		main.rtb.SelectionColor = System.Drawing.Color.Red;
 		Assert.Contains("<font color=\"#FF0000\">بالا", main.rtb.getHtml());
+	}
+
+	[Fact]
+	public void PdfIsSavedAndAFailedOneIsNotReportedAsSaved()
+	{
+		// The font where the README's start puts it, under both of its names.
+		Directory.CreateDirectory("C:/windows/fonts");
+		File.Copy("/usr/share/fonts/truetype/fonts-ukij-uyghur/UKIJEkran.ttf", "C:/windows/fonts/AlpEkran.ttf", true);
+		Process.Start(new ProcessStartInfo("ln", @"-sf C:/windows/fonts/AlpEkran.ttf C:\\windows\\fonts\\AlpEkran.ttf") { UseShellExecute = false }).WaitForExit();
+		Assert.True(File.Exists(@"C:\windows\fonts\AlpEkran.ttf"));
+		main.rtb.Text = "بالا";
+		Assert.True(main.rtb.SaveAsPDF(Path.Combine(dir, "a.pdf"), new ToolStripProgressBar()));
+		Assert.StartsWith("%PDF", File.ReadAllText(Path.Combine(dir, "a.pdf")));
+		// Under Mono an empty line gives an empty selection, and the export fails on it.
+		main.rtb.Text = "بالا\n\nبالا";
+		TestSupport.CloseNextMessageBox();
+		Assert.False(main.rtb.SaveAsPDF(Path.Combine(dir, "b.pdf"), new ToolStripProgressBar()));
 	}
 
 	void findNext(string s, bool reverse)
