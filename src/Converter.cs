@@ -1167,9 +1167,9 @@ public class Converter:System.Windows.Forms.Form
 						if(cbHtmlPf.Checked){
 							destStr=syn.getUyPFStr(destStr);
 						}
-						// Table and column names are placed into the SQL text directly, while new
-						// and old values go in as positional parameters.
-						connBase="update ["+tab+"] set "+fieldName+"=? where "+fieldName+"=?";
+						// Table and column names are placed into the SQL text in brackets, while
+						// new and old values go in as positional parameters.
+						connBase="update ["+tab+"] set ["+fieldName+"]=? where ["+fieldName+"]=?";
 						OdbcCommand cmdu=new OdbcCommand(connBase, conn);
 						cmdu.Parameters.AddWithValue("@newValue", destStr);
 						cmdu.Parameters.AddWithValue("@oldValue", val);
