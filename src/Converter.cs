@@ -984,7 +984,7 @@ public class Converter:System.Windows.Forms.Form
 
 	/// <summary>
 	/// Only the plain Text of the RTF is converted, so the original formatting is discarded; the
-	/// result is saved right-to-left in bigf. Failures are ignored without a message.
+	/// result is saved right-to-left in bigf. A failure is shown in full in a message box.
 	/// </summary>
 	public void convertRtf(string filename, SrcEncoding se){
 		string src=filename;
@@ -1019,7 +1019,8 @@ public class Converter:System.Windows.Forms.Form
 			}
 			File.WriteAllText(dest, sb.Append(rtf, p, rtf.Length-p).ToString());
 		}
-		catch(System.Exception){
+		catch(System.Exception e){
+			MessageBox.Show(e.ToString());
 		}
 	}
 
@@ -1068,8 +1069,9 @@ public class Converter:System.Windows.Forms.Form
 		else
 			return;
 		
+		OdbcConnection conn=null;
 		try{
-			OdbcConnection conn=new OdbcConnection(connString);
+			conn=new OdbcConnection(connString);
 			conn.Open();
 			StringCollection tabs=new StringCollection();
 			
@@ -1222,6 +1224,9 @@ public class Converter:System.Windows.Forms.Form
 			}
 		}
 		finally{
+			// Closing the connection also closes a reader that an error left open.
+			if(conn != null)
+				conn.Close();
 		}
 	}
 
