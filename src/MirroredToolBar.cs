@@ -17,7 +17,7 @@ public class MirroredToolBar : ToolBar
     [System.ComponentModel.Browsable(true)]
     [System.ComponentModel.Description("Change to the right-to-left layout.")]
     [System.ComponentModel.Category("Appearance")]
-    [System.ComponentModel.DefaultValue(false)]
+    [System.ComponentModel.DefaultValue(true)]
     public bool Mirrored
     {
         get

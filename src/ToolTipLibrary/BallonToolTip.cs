@@ -4,7 +4,8 @@
  * back. When a control's handle is created, the shared window is created on demand under that
  * control's top-level control, gets the stored Active and ShowAlways states, and the control is
  * registered as a tool with its text and a fixed font. When the handle is destroyed, the control
- * is unregistered and its event handlers are detached. Active and ShowAlways are sent to the
+ * is unregistered and, unless the handle is being recreated, its text is dropped and its event
+ * handlers are detached. Active and ShowAlways are sent to the
  * native window at once if it exists; otherwise they are stored until it is created.
  */
 using System;
@@ -47,9 +48,10 @@ public class BallonToolTip : Component, IExtenderProvider
     private bool m_showAlways;
     private System.ComponentModel.Container components;
     /// <summary>
-    /// Font family used at size 10 for every tip when a tool is added.
+    /// Font family used at size 10 for every tip when a tool is added; made once, in m_hfont.
     /// </summary>
     private string tipFont = "Alp Ekran";
+    private IntPtr m_hfont;
     private readonly int WM_SETFONT = 0x0030;
     #endregion
     #region Constructor/Destructor
@@ -221,9 +223,11 @@ public class BallonToolTip : Component, IExtenderProvider
         var info = GetToolInfo(control, tip, 0x0010 | 0x0100);
 
         NativeMethods.SendMessage(m_window.Handle, TTM_ADDTOOL, 0, ref info);
-        Font f = new Font(tipFont, 10);
+        if (m_hfont == IntPtr.Zero)
+            using (Font f = new Font(tipFont, 10))
+                m_hfont = f.ToHfont();
         // An lParam of 1 asks the tooltip window to redraw with the new font.
-        NativeMethods.SendMessage(m_window.Handle, WM_SETFONT, f.ToHfont(), 1);
+        NativeMethods.SendMessage(m_window.Handle, WM_SETFONT, m_hfont, 1);
     }
     private void UpdateControlText(Control control, string text)
     {
@@ -239,9 +243,14 @@ public class BallonToolTip : Component, IExtenderProvider
 
     private void RemoveControl(Control control)
     {
-        control.HandleCreated -= HandleCreated;
-        control.HandleDestroyed -= HandleDestroyed;
-        m_controls.Remove(control);
+        // A control whose handle is recreated keeps its text and gets its tool back in
+        // HandleCreated.
+        if (!control.RecreatingHandle)
+        {
+            control.HandleCreated -= HandleCreated;
+            control.HandleDestroyed -= HandleDestroyed;
+            m_controls.Remove(control);
+        }
         // Without the native window, no tool can have been registered, so there is nothing to
         // delete.
         if ((m_window.IsHandleCreated))
