@@ -61,6 +61,7 @@ public class Spellchecker : System.Windows.Forms.Form
    private System.Drawing.Font f;
    private System.Drawing.Font bigf;
    private System.Drawing.Font hugef;
+   private System.Drawing.Font contextf;
 
    private enum InputMode {Uyghur, English}
    private InputMode imode = InputMode.Uyghur;
@@ -94,6 +95,7 @@ public class Spellchecker : System.Windows.Forms.Form
       suggestSame = MyParent.mySettings.suggestSameLettered;
       bigf = new System.Drawing.Font(spellFontName, menuFontSize + 2);
       hugef = new System.Drawing.Font(spellFontName, menuFontSize + 4);
+      contextf = new System.Drawing.Font(spellFontName, menuFontSize);
       InitializeComponent();
       rtbReplace.KeyPress += new System.Windows.Forms.KeyPressEventHandler(proc_kp);
       rtbContext.BackColor = System.Drawing.Color.FromArgb(249, 249, 249);
@@ -349,7 +351,7 @@ public class Spellchecker : System.Windows.Forms.Form
 
       // When a non-letter ends a word, a misspelled word is selected in the editor and the loop
       // breaks with iter on that non-letter. A word that runs to the end of the text leaves the
-      // loop still held in curWord, and it is checked below.
+      // loop still held in curWord, and it is checked, and selected, below.
       for(iter=startIndex ; iter<length ; iter++)
       {
          char curChar = name[iter];
@@ -416,12 +418,13 @@ public class Spellchecker : System.Windows.Forms.Form
 
          rtbContext.Text = preWord + name.Substring(begIndex, endIndex-begIndex) + postWord;
 
-         rtbContext.Font = new System.Drawing.Font(spellFontName, menuFontSize);
+         rtbContext.Font = contextf;
          rtbContext.SelectAll();
          rtbContext.SelectionColor = System.Drawing.Color.Black;
          rtbContext.SelectionLength = 0;
 
          this.curWord = curWord;
+         rtb.Select(startIndex - curWord.Length, curWord.Length);
 
          // The offset is measured from begIndex and shifted by the ellipsis prefix. Example: word
          // start 95, begIndex 72 and the 4-character "... " give 27.
@@ -437,14 +440,17 @@ public class Spellchecker : System.Windows.Forms.Form
       }
       else
       {
-         // On the first call this puts a note in the list and moves focus to Cancel. On any later
-         // call the check has reached the end, so a message box is shown and the dialog closes.
+         // On the first call this puts a note in the list, turns off Add and Ignore all, which
+         // would act on no word, and moves focus to Cancel. On any later call the check has
+         // reached the end, so a message box is shown and the dialog closes.
          if(firstCheck)
          {
             string xmessage = "ﺧﺎﺗﺎﻟﯩﻖ ﺗﯧﭙﯩﻠﻤﯩﺪﻯ.";
             if(MyParent.isWin2k) { xmessage = syn.getUyPFStr(xmessage); if (MyParent.reverseInWin2K) { xmessage = syn.getRevStr(xmessage); } }
             lbSuggestions.Items.Clear();
             lbSuggestions.Items.Add(xmessage);
+            bAdd.Enabled = false;
+            bIgnoreAll.Enabled = false;
             bCancel.Focus();
             firstCheck = false;
          }else{
@@ -620,6 +626,7 @@ public class Spellchecker : System.Windows.Forms.Form
             if(imode == InputMode.Uyghur) { imode = InputMode.English; }
             else if(imode == InputMode.English) { imode = InputMode.Uyghur; }
             e.Handled = true;
+            return;
          }
       }
       if(e.KeyChar == '\r') { if(rtbReplace.Text.Length > 0) bReplace_Click(null, null);}
@@ -766,7 +773,8 @@ public class Spellchecker : System.Windows.Forms.Form
    /// <summary>
    /// Replaces every whole-word occurrence from the start of the text. Each search resumes just
    /// past the inserted text. The loop stops if Find does not move forward, which prevents endless
-   /// re-matching. Checking then resumes at the current word's start.
+   /// re-matching. Checking then resumes at the current word's start, moved by each replacement
+   /// before it.
    /// </summary>
    private void bReplaceAll_Click(System.Object sender, System.EventArgs e)
    {
@@ -784,6 +792,7 @@ public class Spellchecker : System.Windows.Forms.Form
         newStart = start;
         rtb.Select(start, curWord.Length);
         rtb.SelectedText = replWithWord;
+        if(start < startIndex) startIndex += replWithWord.Length - curWord.Length;
         start = rtb.Find(curWord, start+replWithWord.Length, System.Windows.Forms.RichTextBoxFinds.WholeWord);
         }
       spellcheck();

@@ -213,6 +213,7 @@ namespace pe1
 						imode = InputMode.Uyghur;
 					}
 					e.Handled = true;
+					return;
 				}				
 			}
 			// Enter (13) searches only when text is present, and Escape (27) cancels. Both close
