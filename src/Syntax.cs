@@ -306,9 +306,8 @@ public class CustomRichTextBox : RichTextBox
         {
             // File.CreateText overwrites any existing file and writes UTF-8, and WriteLine adds a
             // line break after the body.
-            System.IO.StreamWriter f = System.IO.File.CreateText(fname);
-            f.WriteLine(bodyText);
-            f.Close();
+            using (System.IO.StreamWriter f = System.IO.File.CreateText(fname))
+                f.WriteLine(bodyText);
         }
         catch (Exception)
         {
@@ -338,9 +337,9 @@ public class CustomRichTextBox : RichTextBox
         string bodyText = "";
         try
         {
-            System.IO.FileStream f = new System.IO.FileStream(fname, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-            System.IO.StreamReader sr = new System.IO.StreamReader(f);
-            bodyText = sr.ReadToEnd();
+            using (System.IO.FileStream f = new System.IO.FileStream(fname, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+            using (System.IO.StreamReader sr = new System.IO.StreamReader(f))
+                bodyText = sr.ReadToEnd();
 
             // The file is read in full before Text is cleared, so a failure to open or read it
             // leaves the current text in place.
@@ -370,8 +369,6 @@ public class CustomRichTextBox : RichTextBox
             // Puts the caret at the start of the loaded text.
             this.SelectionStart = 0;
             this.SelectionLength = 0;
-            sr.Close();
-            f.Close();
         }
         catch (Exception e)
         {
@@ -758,7 +755,7 @@ public class CustomRichTextBox : RichTextBox
                     head += ch;
                 }
                 // detect next line!
-                else if (syn.isInUyghurRange(ch) && (syn.isInUyghurRange(nextch) || (ch > 0 && ch < 128)))
+                else if (syn.isInUyghurRange(ch) && (syn.isInUyghurRange(nextch) || (nextch > 0 && nextch < 128)))
                 {
                     // From the first character that passes the body test, everything to the end is
                     // copied into t. NUL characters are dropped, code 1607 becomes 'ھ', the two
@@ -867,6 +864,7 @@ public class CustomRichTextBox : RichTextBox
         Color pfcolor = Color.Black, color;
         Font pff = new Font("",10), fnt;
         string pfname="";
+        System.IO.FileStream fs = null;
         try
         {
             float pfsize=-1, size;
@@ -876,7 +874,7 @@ public class CustomRichTextBox : RichTextBox
             // The page background takes this control's BackColor.
             pageSize.BackgroundColor = new iTextSharp.text.BaseColor(b1.R, b1.G, b1.B);
             doc = new iTextSharp.text.Document(pageSize);
-            iTextSharp.text.pdf.PdfWriter writer = iTextSharp.text.pdf.PdfWriter.GetInstance(doc, new System.IO.FileStream(fname, System.IO.FileMode.Create));
+            iTextSharp.text.pdf.PdfWriter writer = iTextSharp.text.pdf.PdfWriter.GetInstance(doc, fs = new System.IO.FileStream(fname, System.IO.FileMode.Create));
             doc.Open();
             iTextSharp.text.pdf.BaseFont ekran=null, ruqi, tom, gezit;
             
@@ -1125,6 +1123,12 @@ public class CustomRichTextBox : RichTextBox
         {
             System.Windows.Forms.MessageBox.Show(e0.ToString());
             return (false);
+        }
+        finally
+        {
+            // The file is closed also when the export stops before doc.Close.
+            if (fs != null)
+                fs.Close();
         }
         progressBar.Value = 0;
         return (true);
