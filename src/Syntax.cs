@@ -726,9 +726,9 @@ public class CustomRichTextBox : RichTextBox
         string bodyText = "";
         try
         {
-            System.IO.FileStream f = new System.IO.FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-            System.IO.StreamReader sr = new System.IO.StreamReader(f, Encoding.Unicode);
-            bodyText = sr.ReadToEnd();
+            using (System.IO.FileStream f = new System.IO.FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+            using (System.IO.StreamReader sr = new System.IO.StreamReader(f, Encoding.Unicode))
+                bodyText = sr.ReadToEnd();
             this.Text = "";
 
             // paste from Clipboard
@@ -816,8 +816,6 @@ public class CustomRichTextBox : RichTextBox
             catch (Exception)
             {
             }
-            sr.Close();
-            f.Close();
         }
         catch (Exception e)
         {
