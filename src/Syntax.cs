@@ -934,7 +934,8 @@ public class CustomRichTextBox : RichTextBox
                 size = fnt.SizeInPoints;
                 name = fnt.Name;
                 color = emptyRTB.SelectionColor;
-                string sc = emptyRTB.SelectedText;
+                // Taken from Text, as Mono gives an empty SelectedText for an empty line's break.
+                string sc = emptyRTB.Text.Substring(i, 1);
 
                 char ch = sc[0];
                 // A pfsize of -1 marks the first character. Its size, color and font become the

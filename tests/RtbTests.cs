@@ -74,10 +74,11 @@ public class RtbTests
 		main.rtb.Text = "بالا";
 		Assert.True(main.rtb.SaveAsPDF(Path.Combine(dir, "a.pdf"), new ToolStripProgressBar()));
 		Assert.StartsWith("%PDF", File.ReadAllText(Path.Combine(dir, "a.pdf")));
-		// Under Mono an empty line gives an empty selection, and the export fails on it.
 		main.rtb.Text = "بالا\n\nبالا";
+		Assert.True(main.rtb.SaveAsPDF(Path.Combine(dir, "b.pdf"), new ToolStripProgressBar()));
+		// A folder's name cannot be opened as a file.
 		TestSupport.CloseNextMessageBox();
-		Assert.False(main.rtb.SaveAsPDF(Path.Combine(dir, "b.pdf"), new ToolStripProgressBar()));
+		Assert.False(main.rtb.SaveAsPDF(dir, new ToolStripProgressBar()));
 	}
 
 	void findNext(string s, bool reverse)
