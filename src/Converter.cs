@@ -1410,7 +1410,7 @@ public class Converter:System.Windows.Forms.Form
 
 	/// <summary>
 	/// Single-pass scanner: tags are copied verbatim, character references are decoded, converted
-	/// and re-emitted, and plain text between them is collected in cb and converted a run at a
+	/// and re-emitted, and plain text between them is collected in pending and converted a run at a
 	/// time, so getUyStrEnc sees whole words rather than single characters.
 	/// </summary>
 	private string convertHtmlString(string htmlStr, SrcEncoding se, bool handleTags, bool escapeNCR){
@@ -1445,23 +1445,23 @@ public class Converter:System.Windows.Forms.Form
 			text=text.Replace("class=\"MsoNormal\"", "style=\"font-family: UKIJ Tuz Tom\"");
 		}
 
-		// inTag is inside <...>; inSq follows '&'; inSqh follows "&#"; inSqn and inSqd mark hex
-		// and decimal digits collected in hs and ns. ca is sized at twice the input because one
-		// reference can expand into two.
+		// inTag is inside <...>; inRef follows '&'; inNumRef follows "&#"; inHex and inDec mark
+		// hex and decimal digits collected in hexRef and decRef. output is sized at twice the input
+		// because one reference can expand into two.
 		bool inTag=false;
-		bool inSq=false;
-		bool inSqn=false;
-		bool inSqh=false;
-		bool inSqd=false;
-		char[] ca=new char[text.Length*2];
-		char[] cb=new char[text.Length];
+		bool inRef=false;
+		bool inHex=false;
+		bool inNumRef=false;
+		bool inDec=false;
+		char[] output=new char[text.Length*2];
+		char[] pending=new char[text.Length];
 		int i=0;
 		int j=0;
-		string ns="";
-		string hs="";
+		string decRef="";
+		string hexRef="";
 		string temp="";
 		int count=0;
-		int count2=0;
+		int pendingCount=0;
 		pbFile.Maximum=text.Length;
 		for(int m=0;m<text.Length;m++){
 			// An exception on one character, such as a reference too large to parse, keeps that
@@ -1472,111 +1472,111 @@ public class Converter:System.Windows.Forms.Form
 			if(handleTags){
 				if(inTag){
 					if(c == '>'){
-						ca[count++]=c;
+						output[count++]=c;
 						inTag=false;
 					}
 					else{
-						ca[count++]=c;
+						output[count++]=c;
 					}
 					continue;
 				}
 				else{
 					// '<' first flushes the pending text run through the converter, so text and
-					// markup keep their order in ca. After the digits of a reference it is left
+					// markup keep their order in output. After the digits of a reference it is left
 					// to end that reference below.
-					if(c == '<' && !inSqn && !inSqd){
-						if(count2 > 0)
+					if(c == '<' && !inHex && !inDec){
+						if(pendingCount > 0)
 						{
-							temp=new string(cb, 0, count2);
+							temp=new string(pending, 0, pendingCount);
 							temp=getUyStrEnc(temp, se);
 							for(int n=0;n<temp.Length;n++){
-								ca[count++]=temp[n];
+								output[count++]=temp[n];
 							}
-							count2=0;
+							pendingCount=0;
 						}
-						ca[count++]=c;
+						output[count++]=c;
 						inTag=true;
 
 						continue;
 					}
 				}
 			}
-			if(inSq){
+			if(inRef){
 				// A numeric reference ends at the first character that is not one of its digits:
 				// without its ';' the digits stay as written and that character is scanned again.
-				if(c != ';' && (inSqn && !Uri.IsHexDigit(c) || inSqd && !(c < 128 && Char.IsDigit(c)))){
-					temp=ns+hs;
+				if(c != ';' && (inHex && !Uri.IsHexDigit(c) || inDec && !(c < 128 && Char.IsDigit(c)))){
+					temp=decRef+hexRef;
 					for(int n=0;n<temp.Length;n++){
-						ca[count++]=temp[n];
+						output[count++]=temp[n];
 					}
-					ns=hs="";
-					inSq=inSqh=inSqn=inSqd=false;
+					decRef=hexRef="";
+					inRef=inNumRef=inHex=inDec=false;
 					m--;
 					continue;
 				}
-				if(inSqh){
+				if(inNumRef){
                     // First character after "&#": x or X starts a hex reference; an ASCII digit
                     // starts a decimal one and is not copied yet; anything else ends reference
                     // handling and is copied.
-                    if(!inSqn && !inSqd){
+                    if(!inHex && !inDec){
 						if(c == 'X' || c == 'x'){
-							hs="";
-							ca[count++]=c;
-							inSqn=true;
+							hexRef="";
+							output[count++]=c;
+							inHex=true;
 						}
 						else if(c < 128 && Char.IsDigit(c)){
-							inSqd=true;
-							ns=""+c;
+							inDec=true;
+							decRef=""+c;
 						}
 						else{
-							ca[count++]=c;
-							inSqh=false;
-							inSq=false;
+							output[count++]=c;
+							inNumRef=false;
+							inRef=false;
 						}
 					}
-					else if(inSqn){
+					else if(inHex){
 						// At ';' the hex code is converted. With escapeNCR, count-=3 removes the
 						// "&#x" already written and the result characters are written literally;
 						// otherwise the first result code is written in upper-case hex plus ';',
 						// and a second character becomes an extra &#X...; reference. E.g. if
 						// U+0041 converted to U+0042, "&#x41;" becomes "&#x42;".
 						if(c == ';'){
-							j=Int32.Parse(hs, System.Globalization.NumberStyles.HexNumber);
-							hs=""+(char)j;
-							hs=getUyStrEnc(hs, se);
+							j=Int32.Parse(hexRef, System.Globalization.NumberStyles.HexNumber);
+							hexRef=""+(char)j;
+							hexRef=getUyStrEnc(hexRef, se);
 							if(escapeNCR){
-								temp=hs;
+								temp=hexRef;
 								count-=3;
 								for(int n=0;n<temp.Length;n++){
-									ca[count++]=temp[n];
+									output[count++]=temp[n];
 								}
 							}
 							else{
-								j=hs[0];
+								j=hexRef[0];
 								temp=j.ToString("X");
 								for(int n=0;n<temp.Length;n++){
-									ca[count++]=temp[n];
+									output[count++]=temp[n];
 								}
-								ca[count++]=c;
-								if(hs.Length > 1){
-									j=hs[1];
+								output[count++]=c;
+								if(hexRef.Length > 1){
+									j=hexRef[1];
 									temp=j.ToString("X");
-									ca[count++]='&';
-									ca[count++]='#';
-									ca[count++]='X';
+									output[count++]='&';
+									output[count++]='#';
+									output[count++]='X';
 									for(int n=0;n<temp.Length;n++){
-										ca[count++]=temp[n];
+										output[count++]=temp[n];
 									}
-									ca[count++]=c;
+									output[count++]=c;
 								}
 							}
-							hs="";
-							inSq=false;
-							inSqn=false;
-							inSqh=false;
+							hexRef="";
+							inRef=false;
+							inHex=false;
+							inNumRef=false;
 						}
 						else{
-							hs+=c;
+							hexRef+=c;
 						}
 					}
 					else{
@@ -1584,41 +1584,41 @@ public class Converter:System.Windows.Forms.Form
 						// count-=2 when escaping. Otherwise e.g. "&#65;" comes out as "&#" plus
 						// the converted code in decimal plus ';'.
 						if(c == ';'){
-							i=Int32.Parse(ns);
-							ns=""+(char)i;
-							ns=getUyStrEnc(ns, se);
+							i=Int32.Parse(decRef);
+							decRef=""+(char)i;
+							decRef=getUyStrEnc(decRef, se);
 							if(escapeNCR){
-								temp=ns;
+								temp=decRef;
 								count-=2;
 								for(int n=0;n<temp.Length;n++){
-									ca[count++]=temp[n];
+									output[count++]=temp[n];
 								}
 							}
 							else{
-								i=ns[0];
+								i=decRef[0];
 								temp=i.ToString();
 								for(int n=0;n<temp.Length;n++){
-									ca[count++]=temp[n];
+									output[count++]=temp[n];
 								}
-								ca[count++]=c;
-								if(ns.Length > 1){
-									i=ns[1];
+								output[count++]=c;
+								if(decRef.Length > 1){
+									i=decRef[1];
 									temp=i.ToString();
-									ca[count++]='&';
-									ca[count++]='#';
+									output[count++]='&';
+									output[count++]='#';
 									for(int n=0;n<temp.Length;n++){
-										ca[count++]=temp[n];
+										output[count++]=temp[n];
 									}
-									ca[count++]=c;
+									output[count++]=c;
 								}
 							}
-							ns="";
-							inSq=false;
-							inSqh=false;
-							inSqd=false;
+							decRef="";
+							inRef=false;
+							inNumRef=false;
+							inDec=false;
 						}
 						else{
-							ns+=c;
+							decRef+=c;
 						}
 					}
 				}
@@ -1626,15 +1626,15 @@ public class Converter:System.Windows.Forms.Form
 					// Named references such as &amp; are copied verbatim until ';' or a space; '#'
 					// switches to numeric handling.
 					if(c == ';' || c == ' '){
-						inSq=false;
+						inRef=false;
 					}
 					else if(c == '#'){
-						inSqh=true;
+						inNumRef=true;
 					}
 					else{
-						inSqh=false;
+						inNumRef=false;
 					}
-					ca[count++]=c;
+					output[count++]=c;
 					continue;
 				}
 			}
@@ -1642,51 +1642,51 @@ public class Converter:System.Windows.Forms.Form
 					// '&' flushes pending text before the reference starts; every other character
 					// is buffered for conversion.
 					if(c == '&'){
-						if(count2 > 0)
+						if(pendingCount > 0)
 						{
-							temp=new string(cb, 0, count2);
+							temp=new string(pending, 0, pendingCount);
 							temp=getUyStrEnc(temp, se);
 							for(int n=0;n<temp.Length;n++){
-								ca[count++]=temp[n];
+								output[count++]=temp[n];
 							}
-							count2=0;
+							pendingCount=0;
 						}
-						inSq=true;
-						ca[count++]=c;
+						inRef=true;
+						output[count++]=c;
 					}
 					else{
-					cb[count2++]=c;
+					pending[pendingCount++]=c;
 					}
 				}
 			}
 			catch (System.Exception){
-				temp=ns+hs+text[m];
+				temp=decRef+hexRef+text[m];
 				for(int n=0;n<temp.Length;n++){
-					ca[count++]=temp[n];
+					output[count++]=temp[n];
 				}
-				ns=hs="";
-				inSq=inSqh=inSqn=inSqd=false;
+				decRef=hexRef="";
+				inRef=inNumRef=inHex=inDec=false;
 			}
 		}
 		// Converts any text left after the last tag or reference; the digits of a reference that
 		// the text ends in stay as written.
 		try{
-		temp=ns+hs;
+		temp=decRef+hexRef;
 		for(int n=0;n<temp.Length;n++){
-			ca[count++]=temp[n];
+			output[count++]=temp[n];
 		}
-		if(count2 > 0){
-			temp=new string(cb, 0, count2);
+		if(pendingCount > 0){
+			temp=new string(pending, 0, pendingCount);
 			temp=getUyStrEnc(temp, se);
 			for(int n=0;n<temp.Length;n++){
-				ca[count++]=temp[n];
+				output[count++]=temp[n];
 			}
 		}
 		}
 		catch (System.Exception){}
 
 		System.Windows.Forms.Application.DoEvents();
-		return new string(ca, 0, count);
+		return new string(output, 0, count);
 	}
 
 	/// <summary>
