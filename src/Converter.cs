@@ -556,12 +556,12 @@ public class Converter:System.Windows.Forms.Form
 					bDest.Visible=true;
 					this.tbDest.Visible=true;
 
-					string mdest=sarr[0];
-					int dot=mdest.LastIndexOf(".");
+					string dest=sarr[0];
+					int dot=dest.LastIndexOf(".");
 					if(dot != -1){
-						mdest=mdest.Substring(0, dot)+fileSuffix+mdest.Substring(dot);
+						dest=dest.Substring(0, dot)+fileSuffix+dest.Substring(dot);
 					}
-					tbDest.Text=mdest;
+					tbDest.Text=dest;
 					this.showInfo("");
 				}
 				else{
@@ -625,7 +625,7 @@ public class Converter:System.Windows.Forms.Form
 	/// </summary>
 	private void bConvert_Click(object sender, System.EventArgs e)
 	{
-		bool containsHtml=false;
+		bool needsFontNote=false;
 		string msg="";
 		
 		SrcEncoding se=SrcEncoding.NONE;
@@ -697,12 +697,12 @@ public class Converter:System.Windows.Forms.Form
 			// path is Word, RTF, HTML, ASP or Excel, for the closing note.
 			for(int i=0;i<sarr.Length;i++){
 				sarr[i]=sarr[i].Trim();
-				if(!containsHtml){
+				if(!needsFontNote){
 					String temp=sarr[i].ToLower();
 					if(temp.EndsWith(".doc") || temp.EndsWith(".rtf") || temp.EndsWith(".html")
 						|| temp.EndsWith(".htm") || temp.EndsWith(".asp") || temp.EndsWith(".aspx")
 						|| temp.EndsWith(".xls")){
-						containsHtml=true;
+						needsFontNote=true;
 					}
 				}
 			}
@@ -718,7 +718,7 @@ public class Converter:System.Windows.Forms.Form
 			pbFile.Value=0;
 			pbTotal.Value=0;
 
-			if(containsHtml){
+			if(needsFontNote){
 				msg="دىققەت: `Word`, `RTF`, `Excel` weyaki `HTML` ھۆججەتلىرىنى ";
 				msg+="ئايلاندۇرۇپ بولغاندا، ئۇلارنىڭ خەت نۇسخىسىنىمۇ مۇۋاپىق ئۆزگەرتىڭ.";
 				showInfo(msg, Color.Blue);
@@ -848,8 +848,8 @@ public class Converter:System.Windows.Forms.Form
 		object varFalse=false;
 		object varVisible=false;
 		object varMissing=System.Reflection.Missing.Value;
-		object varFiltType=System.Reflection.Missing.Value;
-		object varBool=false;
+		object varFileFormat=System.Reflection.Missing.Value;
+		object varSaveChanges=false;
 
 		Word.ApplicationClass oWordApp=new Word.ApplicationClass();
 		oWordApp.Visible=false;
@@ -898,9 +898,9 @@ public class Converter:System.Windows.Forms.Form
 				}
 			}
 			else if(se == SrcEncoding.PF){
-				pbFile.Maximum=Syntax.EMAX-Syntax.EPAD;
-				for(int i=Syntax.EPAD;i<Syntax.EMAX;i++){
-					pbFile.Value=i-Syntax.EPAD;
+				pbFile.Maximum=Syntax.PF_END-Syntax.PF_START;
+				for(int i=Syntax.PF_START;i<Syntax.PF_END;i++){
+					pbFile.Value=i-Syntax.PF_START;
 					System.Windows.Forms.Application.DoEvents();
 
 					char ch=(char)i;
@@ -937,9 +937,9 @@ public class Converter:System.Windows.Forms.Form
 
 			// Left as Missing, Word picks the save format itself.
 			if(isRtf){
-				varFiltType=Word.WdSaveFormat.wdFormatRTF;
+				varFileFormat=Word.WdSaveFormat.wdFormatRTF;
 			}
-			oWordDoc.SaveAs(ref varDest, ref varFiltType,
+			oWordDoc.SaveAs(ref varDest, ref varFileFormat,
 				ref varMissing, ref varMissing,
 				ref varMissing, ref varMissing,
 				ref varMissing, ref varMissing,
@@ -953,12 +953,12 @@ public class Converter:System.Windows.Forms.Form
 			UyMessageBox.Show("نامەلۇم خاتالىق كۆرۈلدى. ئېھتىمال Word يۇمشاق دىتالى قاچىلانمىغانلىقتىن بولۇشى مۇمكىن.");
 		}
 		finally{
-			// The document is closed without saving (varBool is false) and Word is quit in all
-			// cases, so no hidden instance outlives the call.
+			// The document is closed without saving (varSaveChanges is false) and Word is quit in
+			// all cases, so no hidden instance outlives the call.
 			if(oWordDoc != null){
-				oWordDoc.Close(ref varBool, ref varMissing, ref varMissing);
+				oWordDoc.Close(ref varSaveChanges, ref varMissing, ref varMissing);
 			}
-			oWordApp.Quit(ref varBool, ref varMissing, ref varMissing);
+			oWordApp.Quit(ref varSaveChanges, ref varMissing, ref varMissing);
 		}
 	}
 
@@ -1033,7 +1033,7 @@ public class Converter:System.Windows.Forms.Form
 		string uid="";
 		string pwd="";
 		string connString="";
-		string connBase="";
+		string sql="";
 
 		if(this.oh != null){
 			uid=oh.username;
@@ -1079,8 +1079,8 @@ public class Converter:System.Windows.Forms.Form
 			// "msys"; this needs read permission on MSysObjects, which the catch below reports
 			// separately.
 			if(type == "mdb"){
-				connBase="select Name from MSysObjects where type = 1";
-				OdbcCommand cmd=new OdbcCommand(connBase, conn);
+				sql="select Name from MSysObjects where type = 1";
+				OdbcCommand cmd=new OdbcCommand(sql, conn);
 				OdbcDataReader dr=cmd.ExecuteReader();
 				while(dr.Read()){
 					string tab=dr.GetString(0);
@@ -1101,7 +1101,7 @@ public class Converter:System.Windows.Forms.Form
 				System.Threading.Thread.Sleep(50);
 				this.Refresh();
 				if(type == "mdb")
-					connBase="select * from ["+tab+"]";
+					sql="select * from ["+tab+"]";
 				else{
 					// Sheets are read over columns A to Z and 65536 rows; a name without '$' gets
 					// one added, e.g. Sheet1 becomes [Sheet1$A1:Z65536].
@@ -1113,34 +1113,34 @@ public class Converter:System.Windows.Forms.Form
 					else{
 						rangedTab=tab+"$"+range;
 					}
-					connBase="select * from ["+rangedTab+"]";
+					sql="select * from ["+rangedTab+"]";
 				}
-				OdbcCommand cmd2=new OdbcCommand(connBase, conn);
-				OdbcDataReader dr2=cmd2.ExecuteReader();
-				int fields=dr2.FieldCount;
+				OdbcCommand cmdFields=new OdbcCommand(sql, conn);
+				OdbcDataReader drFields=cmdFields.ExecuteReader();
+				int fields=drFields.FieldCount;
 				string[] fieldNames=new string[fields];
 				for(int j=0;j<fields;j++)
 					fieldNames[j]="";
 				// Only the first row is read to learn column types; columns whose .NET type name
 				// ends in "string" keep their names, the rest stay empty and are skipped. A table
 				// with no rows gets no columns converted.
-				if(dr2.Read()){
+				if(drFields.Read()){
 					for(int i=0;i<fields;i++){
-						string fieldType=dr2.GetFieldType(i).ToString().ToLower();
-						string fieldName=dr2.GetName(i);
+						string fieldType=drFields.GetFieldType(i).ToString().ToLower();
+						string fieldName=drFields.GetName(i);
 						if(fieldType.EndsWith("string")){
 							fieldNames[i]=fieldName;
 						}
 					}
 				}
-				dr2.Close();
+				drFields.Close();
 				OdbcDataAdapter adapter=new OdbcDataAdapter();
 				DataSet ds=new DataSet();
-				OdbcCommand cmdSelect=new OdbcCommand(connBase, conn);
+				OdbcCommand cmdSelect=new OdbcCommand(sql, conn);
 				adapter.SelectCommand=cmdSelect;
 				adapter.Fill(ds, tab);
 
-				int j2=0;
+				int rowNumber=0;
 				int len=ds.Tables[0].Rows.Count;
 				int fl=0;
 				// Per string column, each distinct non-empty value is converted once and written
@@ -1148,20 +1148,20 @@ public class Converter:System.Windows.Forms.Form
 				// holding it; for rows "abc", "abc", "" only one update runs.
 				foreach(string field in fieldNames){
 					string fieldName=field;
-					StringCollection ht=new StringCollection();
+					StringCollection seen=new StringCollection();
 					if(fieldName.Length == 0)
 						continue;
 
-					j2=0;
+					rowNumber=0;
 					foreach(DataRow dr in ds.Tables[0].Rows){
-						j2++;
+						rowNumber++;
 						string val=dr[fieldName].ToString();
 						if(val.Length == 0){
 							continue;
 						}
-						if(ht.Contains(val))
+						if(seen.Contains(val))
 							continue;
-						ht.Add(val);
+						seen.Add(val);
 
 						// handleTags is false, so '<' is ordinary text here, but '&' references
 						// are still decoded and converted.
@@ -1171,13 +1171,13 @@ public class Converter:System.Windows.Forms.Form
 						}
 						// Table and column names are placed into the SQL text in brackets, while
 						// new and old values go in as positional parameters.
-						connBase="update ["+tab+"] set ["+fieldName+"]=? where ["+fieldName+"]=?";
-						OdbcCommand cmdu=new OdbcCommand(connBase, conn);
-						cmdu.Parameters.AddWithValue("@newValue", destStr);
-						cmdu.Parameters.AddWithValue("@oldValue", val);
+						sql="update ["+tab+"] set ["+fieldName+"]=? where ["+fieldName+"]=?";
+						OdbcCommand cmdUpdate=new OdbcCommand(sql, conn);
+						cmdUpdate.Parameters.AddWithValue("@newValue", destStr);
+						cmdUpdate.Parameters.AddWithValue("@oldValue", val);
 						// A failed update is ignored, leaving that value unconverted.
 						try{
-						cmdu.ExecuteNonQuery();
+						cmdUpdate.ExecuteNonQuery();
 						}
 						catch (System.Exception){}
 						count++;
@@ -1186,7 +1186,7 @@ public class Converter:System.Windows.Forms.Form
 						// window repaint.
 						if(count % 37 == 0){
 							GC.Collect();
-							lFilename.Text=filename+ " ["+tab+"]["+j2+"/"+len+"]";
+							lFilename.Text=filename+ " ["+tab+"]["+rowNumber+"/"+len+"]";
 							System.Windows.Forms.Application.DoEvents();
 						}
 					}
@@ -1267,9 +1267,9 @@ public class Converter:System.Windows.Forms.Form
 			foreach(DataRow row in dt.Rows)
 			{
 				string sheet=row["TABLE_NAME"].ToString();
-				int dot=sheet.IndexOf("$");
-				if(dot != -1){
-					sheet=sheet.Substring(0, dot);
+				int dollar=sheet.IndexOf("$");
+				if(dollar != -1){
+					sheet=sheet.Substring(0, dollar);
 				}
 				sheet=sheet+"$";
 				if(!excelSheets.Contains(sheet)){
@@ -1693,32 +1693,32 @@ public class Converter:System.Windows.Forms.Form
 	/// Maps one encoding to one Syntax call; NONE returns the text unchanged.
 	/// </summary>
 	private string getUyStrEnc(string text, SrcEncoding se){
-		string htmlStr2;
+		string converted;
 
 		switch(se){
 			case SrcEncoding.PF:
-				htmlStr2=syn.getUyStrFromPF(text);
+				converted=syn.getUyStrFromPF(text);
 				break;
 			case SrcEncoding.ULY:
-				htmlStr2=syn2.getUyStrFromUKY(text, true);
+				converted=syn2.getUyStrFromUKY(text, true);
 				break;
 			case SrcEncoding.ALKATIP:
-				htmlStr2=syn.getUyStrFromAK(text);
+				converted=syn.getUyStrFromAK(text);
 				break;
 			case SrcEncoding.DULDUL:
-				htmlStr2=syn.getUyStrFromDulDul(text);
+				converted=syn.getUyStrFromDulDul(text);
 				break;
 			case SrcEncoding.ILIKYURT:
-				htmlStr2=syn.getUyStrFromIlik(text);
+				converted=syn.getUyStrFromIlik(text);
 				break;
 			case SrcEncoding.UYNOTE:
-				htmlStr2=syn.getUyStrFromUnote(text);
+				converted=syn.getUyStrFromUnote(text);
 				break;
 			default:
-				htmlStr2=text;
+				converted=text;
 				break;
 		}
-		return htmlStr2;
+		return converted;
 	}
 
 	/// <summary>

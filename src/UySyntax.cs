@@ -17,10 +17,10 @@ public class Syntax
 	public const string AllahsNameLong = "الله";
 	public const string AllahsNameShort = "\uFDF2";
 	/// <summary>
-	/// The PF codes that Converter walks, from EPAD up to but not including EMAX.
+	/// The PF codes that Converter walks, from PF_START up to but not including PF_END.
 	/// </summary>
-	public const int EPAD = 0xFB50;
-	public const int EMAX = 0xFF00;
+	public const int PF_START = 0xFB50;
+	public const int PF_END = 0xFF00;
 
 	// The Uyghur letters and, parallel to them, their isolated PF; the final, initial and medial
 	// forms follow it, except that ى takes the Uyghur initial and medial U+FBE8, U+FBE9. The
