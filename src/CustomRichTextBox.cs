@@ -279,8 +279,8 @@ public class CustomRichTextBox : RichTextBox
                 shead = shead.ToLower();
                 if (shead.IndexOf("<html") < 0 && shead.IndexOf("<body") < 0)
                 {
-                    string left = "HTML" + this.syn.getUyStrFromUKY(" belgiliri tépilmidi, qoshup qoyaymu?", false);
-                    DialogResult dr = UyMessageBox.Show(left, MessageBoxButtons.YesNoCancel);
+                    string question = "HTML" + this.syn.getUyStrFromUKY(" belgiliri tépilmidi, qoshup qoyaymu?", false);
+                    DialogResult dr = UyMessageBox.Show(question, MessageBoxButtons.YesNoCancel);
                     // Yes wraps the body in a right-to-left UTF-8 page and also puts the wrapped
                     // text back into the control. No writes the body without a wrapper. Cancel
                     // returns false before anything is written.
@@ -352,20 +352,20 @@ public class CustomRichTextBox : RichTextBox
             // The first 50 characters are appended to Text one at a time and the remainder in a
             // single step. For a 120-character file, that means 50 single appends followed by one
             // 70-character append.
-            int ble = 50;
-            string x = "";
-            string next="";
-            if (bodyText.Length > ble)
+            int headLength = 50;
+            string head = "";
+            string rest="";
+            if (bodyText.Length > headLength)
             {
-                x = bodyText.Substring(0, ble);
-                next = bodyText.Substring(ble);
+                head = bodyText.Substring(0, headLength);
+                rest = bodyText.Substring(headLength);
             }
             else
-                x = bodyText;
-            for (int i = 0; i < x.Length; i++)
-                this.Text += x[i];
-            if (next.Length > 0)
-                this.Text += next;
+                head = bodyText;
+            for (int i = 0; i < head.Length; i++)
+                this.Text += head[i];
+            if (rest.Length > 0)
+                this.Text += rest;
             // Puts the caret at the start of the loaded text.
             this.SelectionStart = 0;
             this.SelectionLength = 0;
@@ -470,9 +470,9 @@ public class CustomRichTextBox : RichTextBox
         // Working on a copy leaves this control's selection and caret untouched while every
         // character is selected in turn. The copy needs MyParent because the constructor reads its
         // syn.
-        CustomRichTextBox emptyRTB = formattedCopy();
+        CustomRichTextBox copy = formattedCopy();
 
-        string origText = emptyRTB.Text;
+        string origText = copy.Text;
         // Empty text yields only the page skeleton, with no paragraph.
         if (origText.Length == 0)
             return (startHTML + origText + endHTML);
@@ -488,8 +488,8 @@ public class CustomRichTextBox : RichTextBox
         
         for (int i = 0; i < origText.Length; i++)
         {
-            emptyRTB.SelectionStart = i;
-            emptyRTB.SelectionLength=1;
+            copy.SelectionStart = i;
+            copy.SelectionLength=1;
 
             if (i < origText.Length - 1)
                 nextch = origText[i + 1];
@@ -499,18 +499,18 @@ public class CustomRichTextBox : RichTextBox
             if (needStartPara){
                 needStartPara=false;
                 //start paragraph!
-                fontcolor = emptyRTB.SelectionColor;
+                fontcolor = copy.SelectionColor;
                 // Left alignment maps to left and Center to center; anything else, including
                 // Right, is written as right.
-                if (emptyRTB.SelectionAlignment == HorizontalAlignment.Left)
+                if (copy.SelectionAlignment == HorizontalAlignment.Left)
                     t += "<p style=\"text-align:left; margin:0in;\" dir=\"rtl\">";
-                else if (emptyRTB.SelectionAlignment == HorizontalAlignment.Center)
+                else if (copy.SelectionAlignment == HorizontalAlignment.Center)
                    t += "<p style=\"text-align: center; margin:0in;\" dir=\"rtl\">";
                 else
                    t += "<p style=\"text-align: right; margin:0in;\" dir=\"rtl\">";
                
-               name = emptyRTB.SelectionFont.Name;
-               size = emptyRTB.SelectionFont.Size;
+               name = copy.SelectionFont.Name;
+               size = copy.SelectionFont.Size;
                t+="<span style=\"font-family: " + name + "; font-size: " + size + "pt; direction: rtl\">";
                t+="<font color=\"#" +this.getHtmlColor(fontcolor) + "\">";
             }
@@ -520,7 +520,7 @@ public class CustomRichTextBox : RichTextBox
             // close in the blocks further down.
             if (!isStartB)
             {
-                if ((emptyRTB.SelectionFont.Style & FontStyle.Bold) != 0)
+                if ((copy.SelectionFont.Style & FontStyle.Bold) != 0)
                 {
                     t += "<b>";
                     isStartB = true;
@@ -528,7 +528,7 @@ public class CustomRichTextBox : RichTextBox
             }
             if (!isStartU)
             {
-                if ((emptyRTB.SelectionFont.Style & FontStyle.Underline) != 0)
+                if ((copy.SelectionFont.Style & FontStyle.Underline) != 0)
                 {
                     t += "<u>";
                     isStartU = true;
@@ -536,7 +536,7 @@ public class CustomRichTextBox : RichTextBox
             }
             if (!isStartS)
             {
-                if ((emptyRTB.SelectionFont.Style & FontStyle.Strikeout) != 0)
+                if ((copy.SelectionFont.Style & FontStyle.Strikeout) != 0)
                 {
                     t += "<s>";
                     isStartS = true;
@@ -544,7 +544,7 @@ public class CustomRichTextBox : RichTextBox
             }
             if (!isStartI)
             {
-                if ((emptyRTB.SelectionFont.Style & FontStyle.Italic) != 0)
+                if ((copy.SelectionFont.Style & FontStyle.Italic) != 0)
                 {
                     t += "<i>";
                     isStartI = true;
@@ -552,7 +552,7 @@ public class CustomRichTextBox : RichTextBox
             }
             else
             {
-                if ((emptyRTB.SelectionFont.Style & FontStyle.Italic) == 0)
+                if ((copy.SelectionFont.Style & FontStyle.Italic) == 0)
                 {
                     t += "</i>";
                     isStartI = false;
@@ -562,7 +562,7 @@ public class CustomRichTextBox : RichTextBox
             
             if (isStartS)
             {
-                if ((emptyRTB.SelectionFont.Style & FontStyle.Strikeout) == 0)
+                if ((copy.SelectionFont.Style & FontStyle.Strikeout) == 0)
                 {
                     t += "</s>";
                     isStartS = false;
@@ -570,7 +570,7 @@ public class CustomRichTextBox : RichTextBox
             }
             if (isStartU)
             {
-                if ((emptyRTB.SelectionFont.Style & FontStyle.Underline) == 0)
+                if ((copy.SelectionFont.Style & FontStyle.Underline) == 0)
                 {
                     t += "</u>";
                     isStartU = false;
@@ -578,7 +578,7 @@ public class CustomRichTextBox : RichTextBox
             }
             if (isStartB)
             {
-                if ((emptyRTB.SelectionFont.Style & FontStyle.Bold) == 0)
+                if ((copy.SelectionFont.Style & FontStyle.Bold) == 0)
                 {
                     t += "</b>";
                     isStartB = false;
@@ -586,18 +586,18 @@ public class CustomRichTextBox : RichTextBox
             }
             // A color change closes the current font tag and opens a new one with the new color,
             // leaving the span and the style tags as they are.
-            if (emptyRTB.SelectionColor != fontcolor)
+            if (copy.SelectionColor != fontcolor)
             {
                 t += "</font>";
-                fontcolor = emptyRTB.SelectionColor;
+                fontcolor = copy.SelectionColor;
                 t+="<font color=\"#" +this.getHtmlColor(fontcolor) + "\">";
             }
             // A change of font name or size closes the span and opens a new one with the new
             // family and point size.
-            if (emptyRTB.SelectionFont.Name != name || emptyRTB.SelectionFont.Size != size)
+            if (copy.SelectionFont.Name != name || copy.SelectionFont.Size != size)
             {
-                name = emptyRTB.SelectionFont.Name;
-                size = emptyRTB.SelectionFont.Size;
+                name = copy.SelectionFont.Name;
+                size = copy.SelectionFont.Size;
                 t += "</span>\r\n";
                 t+="<span style=\"font-family: " + name + "; font-size: " + size + "pt; direction: rtl\">";
             }
@@ -827,14 +827,14 @@ public class CustomRichTextBox : RichTextBox
     /// <summary>
     /// Draws the content onto A4 PDF pages, right to left from the top right corner of the margin
     /// box, with TrueType fonts from the system fonts folder embedded. Characters are gathered into
-    /// a run b while font, size and color stay the same and no whitespace appears. Each run is
+    /// a run while font, size and color stay the same and no whitespace appears. Each run is
     /// drawn right-aligned at x, and x then moves left by the run's width, wrapping to a new line
     /// or page when needed.
     /// </summary>
     public bool SaveAsPDF(string fname, ToolStripProgressBar progressBar)
     {
-        String a;
-        String b = "";
+        String shapedRun;
+        String run = "";
 
         iTextSharp.text.Document doc;
         // The fonts folder is C:\winnt\fonts when the system directory path contains "winnt", and
@@ -846,7 +846,7 @@ public class CustomRichTextBox : RichTextBox
             font_folder_path = @"C:\winnt\fonts\";
         else
             font_folder_path = @"C:\windows\fonts\";
-        CustomRichTextBox emptyRTB = formattedCopy();
+        CustomRichTextBox copy = formattedCopy();
         // Coordinates are in points with the origin at the bottom left. With a 72-point margin on
         // a 595 by 842 page, lines start at x = 523 and y = 770, and no run is placed left of x =
         // 72 or on a line below y = 72.
@@ -854,23 +854,23 @@ public class CustomRichTextBox : RichTextBox
         float docMargin=72;
         // Line height wy is the font size times leading, so 14 points gives 21.
         float leading = 1.5f;
-        float currpageWidth = pageWidth - docMargin;
-        float currpageHeight = pageHeight - docMargin;
+        float rightEdge = pageWidth - docMargin;
+        float topEdge = pageHeight - docMargin;
         float x = docMargin;
         float y = docMargin;
         float wy=20;
         Color pfcolor = Color.Black, color;
-        Font pff = new Font("",10), fnt;
+        Font runFont = new Font("",10), fnt;
         string pfname="";
         System.IO.FileStream fs = null;
         try
         {
             float pfsize=-1, size;
             string name;
-            Color b1 = this.BackColor;
+            Color backcolor = this.BackColor;
             iTextSharp.text.Rectangle pageSize = new iTextSharp.text.Rectangle(iTextSharp.text.PageSize.A4);
             // The page background takes this control's BackColor.
-            pageSize.BackgroundColor = new iTextSharp.text.BaseColor(b1.R, b1.G, b1.B);
+            pageSize.BackgroundColor = new iTextSharp.text.BaseColor(backcolor.R, backcolor.G, backcolor.B);
             doc = new iTextSharp.text.Document(pageSize);
             iTextSharp.text.pdf.PdfWriter writer = iTextSharp.text.pdf.PdfWriter.GetInstance(doc, fs = new System.IO.FileStream(fname, System.IO.FileMode.Create));
             doc.Open();
@@ -914,28 +914,28 @@ public class CustomRichTextBox : RichTextBox
             iTextSharp.text.pdf.BaseFont pfont = ekran;
             pfsize = -1;
 
-            x = currpageWidth;
-            y = currpageHeight;
+            x = rightEdge;
+            y = topEdge;
             iTextSharp.text.pdf.PdfContentByte cb = writer.DirectContent;
             cb.BeginText();
             cb.SetFontAndSize(pfont, 14);
             bool wasUK = false;
             //now begin loop!
-            for (int i = 0; i < emptyRTB.Text.Length; i++)
+            for (int i = 0; i < copy.Text.Length; i++)
             {
                 // Maximum is reassigned on every pass. Value runs from 0 to length minus one and
                 // is reset to 0 at the end, unless an error returns first.
-                progressBar.Maximum = emptyRTB.Text.Length;
+                progressBar.Maximum = copy.Text.Length;
                 progressBar.Value = i;
-                emptyRTB.SelectionStart = i;
-                emptyRTB.SelectionLength = 1;
+                copy.SelectionStart = i;
+                copy.SelectionLength = 1;
                 
-                fnt = emptyRTB.SelectionFont;
+                fnt = copy.SelectionFont;
                 size = fnt.SizeInPoints;
                 name = fnt.Name;
-                color = emptyRTB.SelectionColor;
+                color = copy.SelectionColor;
                 // Taken from Text, as Mono gives an empty SelectedText for an empty line's break.
-                string sc = emptyRTB.Text.Substring(i, 1);
+                string sc = copy.Text.Substring(i, 1);
 
                 char ch = sc[0];
                 // A pfsize of -1 marks the first character. Its size, color and font become the
@@ -945,8 +945,8 @@ public class CustomRichTextBox : RichTextBox
                 {
                     pfsize = size;
                     pfcolor = color;
-                    pff = fnt;
-                    pfname = pff.Name;
+                    runFont = fnt;
+                    pfname = runFont.Name;
                     if (pfname.Equals("Alp Tuz Tom"))
                         pfont = tom;
                     else if (pfname.Equals("Alp Ruqi"))
@@ -957,7 +957,7 @@ public class CustomRichTextBox : RichTextBox
                         pfont = ekran;
                     cb.SetFontAndSize(pfont, pfsize);
                     cb.SetRgbColorFill(pfcolor.R, pfcolor.G, pfcolor.B);
-                    b = sc;
+                    run = sc;
                     wy = pfsize * leading;
                 }
                 // same style so, continue!
@@ -965,31 +965,31 @@ public class CustomRichTextBox : RichTextBox
                 {
                     // With the same style and no whitespace, characters in the syn range are
                     // appended, as are '.' and '!' that follow such a character. Anything else
-                    // goes in front of the run: with b = "x", a following 'y' outside the range
+                    // goes in front of the run: with run = "x", a following 'y' outside the range
                     // gives "yx".
-                    bool steint=false;
-                    if (b.Length > 0)
+                    bool afterUyghur=false;
+                    if (run.Length > 0)
                     {
-                        if (this.syn.isInUyghurRange(b[b.Length-1]))
-                            steint = true;
+                        if (this.syn.isInUyghurRange(run[run.Length-1]))
+                            afterUyghur = true;
                     }
-                    if(this.syn.isInUyghurRange(ch) || (steint && (ch=='.' || ch == '!')))
-                        b += sc;
+                    if(this.syn.isInUyghurRange(ch) || (afterUyghur && (ch=='.' || ch == '!')))
+                        run += sc;
                     else
-                        b = sc + b;
+                        run = sc + run;
                 }
                 else
                 {
                     // A style change or whitespace flushes the run. The text from
-                    // syn.getRevUyPFStr(b) is measured and moved to a new line if it would cross
+                    // syn.getRevUyPFStr(run) is measured and moved to a new line if it would cross
                     // the left margin, or to a new page if that line would fall below the bottom
                     // margin. It is drawn right-aligned at x, and x moves left by its width: a
                     // 100-point run at x = 523 ends at 523 and leaves x at 423.
                     wasUK=true;
-                    a = syn.getRevUyPFStr(b);
+                    shapedRun = syn.getRevUyPFStr(run);
 
 
-                    float tx = pfont.GetWidthPoint(a,pfsize);
+                    float tx = pfont.GetWidthPoint(shapedRun,pfsize);
                     if (x - tx < docMargin)
                     {
                         // the current word doesn't fit onto the current line
@@ -997,17 +997,17 @@ public class CustomRichTextBox : RichTextBox
                         {
                             cb.EndText();
                             doc.NewPage();
-                            y = currpageHeight;
+                            y = topEdge;
                             cb.BeginText();
                             cb.SetFontAndSize(pfont, pfsize);
                             cb.SetRgbColorFill(pfcolor.R, pfcolor.G, pfcolor.B);
                         }
                         y -= wy;
-                        x = currpageWidth;
+                        x = rightEdge;
                     }
-                    cb.ShowTextAligned(iTextSharp.text.pdf.PdfContentByte.ALIGN_RIGHT, a, x, y, 0);
+                    cb.ShowTextAligned(iTextSharp.text.pdf.PdfContentByte.ALIGN_RIGHT, shapedRun, x, y, 0);
                     x -= tx;
-                    b = "";
+                    run = "";
 
                     // After the flush, color, size and font switch to the new character's style.
                     // wy grows here only when the size increases; it is set back to the current
@@ -1030,8 +1030,8 @@ public class CustomRichTextBox : RichTextBox
                     // is then restarted with that font.
                     if (!name.Equals(pfname))
                     {
-                        pff = fnt;
-                        pfname = pff.Name;
+                        runFont = fnt;
+                        pfname = runFont.Name;
                         if (pfname.Equals("Alp Tuz Tom"))
                             pfont = tom;
                         else if (pfname.Equals("Alp Ruqi"))
@@ -1063,28 +1063,28 @@ public class CustomRichTextBox : RichTextBox
                             {
                                 cb.EndText();
                                 doc.NewPage();
-                                y = currpageHeight;
+                                y = topEdge;
                                 cb.BeginText();
                                 cb.SetFontAndSize(pfont, pfsize);
                                 cb.SetRgbColorFill(pfcolor.R, pfcolor.G, pfcolor.B);
                             }
                             y -= wy;
-                            x = currpageWidth;
+                            x = rightEdge;
                         }
-                        b = "";
+                        run = "";
                     }
                     else
                     {
-                        b = sc;
+                        run = sc;
                     }
                 }
             }
             // The last run is still pending when the loop ends, and it is flushed here with the
             // same line and page wrapping rules.
-            if (b.Length > 0)
+            if (run.Length > 0)
             {
-                a = syn.getRevUyPFStr(b);
-                float tx = pfont.GetWidthPoint(a, pfsize);
+                shapedRun = syn.getRevUyPFStr(run);
+                float tx = pfont.GetWidthPoint(shapedRun, pfsize);
                 if (x - tx < docMargin)
                 {
                     // the current word doesn't fit onto the current line
@@ -1092,15 +1092,15 @@ public class CustomRichTextBox : RichTextBox
                     {
                         cb.EndText();
                         doc.NewPage();
-                        y = currpageHeight;
+                        y = topEdge;
                         cb.BeginText();
                         cb.SetFontAndSize(pfont, pfsize);
                         cb.SetRgbColorFill(pfcolor.R, pfcolor.G, pfcolor.B);
                     }
                     y -= wy;
-                    x = currpageWidth;
+                    x = rightEdge;
                 }
-                cb.ShowTextAligned(iTextSharp.text.pdf.PdfContentByte.ALIGN_RIGHT, a, x, y, 0);
+                cb.ShowTextAligned(iTextSharp.text.pdf.PdfContentByte.ALIGN_RIGHT, shapedRun, x, y, 0);
             }
 
             cb.EndText();
@@ -1118,9 +1118,9 @@ public class CustomRichTextBox : RichTextBox
             System.Windows.Forms.MessageBox.Show(ioe.ToString());
             return (false);
         }
-        catch (Exception e0)
+        catch (Exception e)
         {
-            System.Windows.Forms.MessageBox.Show(e0.ToString());
+            System.Windows.Forms.MessageBox.Show(e.ToString());
             return (false);
         }
         finally
