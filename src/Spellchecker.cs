@@ -97,7 +97,7 @@ public class Spellchecker : System.Windows.Forms.Form
       hugef = new System.Drawing.Font(spellFontName, menuFontSize + 4);
       contextf = new System.Drawing.Font(spellFontName, menuFontSize);
       InitializeComponent();
-      rtbReplace.KeyPress += new System.Windows.Forms.KeyPressEventHandler(proc_kp);
+      rtbReplace.KeyPress += new System.Windows.Forms.KeyPressEventHandler(rtbReplace_KeyPress);
       rtbContext.BackColor = System.Drawing.Color.FromArgb(249, 249, 249);
       rtbContext.WordWrap = false;
       lbSuggestions.DoubleClick += new System.EventHandler(this.lbSuggestions_DoubleClick);
@@ -343,10 +343,10 @@ public class Spellchecker : System.Windows.Forms.Form
       if (!(rtb == MyParent.rtb)) if (!MyParent.requestFocus(rtb)) Close();
     try
     {
-      string name = rtb.Text;
+      string text = rtb.Text;
       bool onword = false;
       string curWord = "";
-      int length = name.Length;
+      int length = text.Length;
       int iter;
 
       // When a non-letter ends a word, a misspelled word is selected in the editor and the loop
@@ -354,7 +354,7 @@ public class Spellchecker : System.Windows.Forms.Form
       // loop still held in curWord, and it is checked, and selected, below.
       for(iter=startIndex ; iter<length ; iter++)
       {
-         char curChar = name[iter];
+         char curChar = text[iter];
 
          if(onword)
          {
@@ -384,7 +384,7 @@ public class Spellchecker : System.Windows.Forms.Form
          {
             begIndex = 0;
             for(i=startIndex-curWord.Length ; i>begIndex ; i--)
-            { char ch = name[i]; if(ch=='\r' || ch=='\n' || ch=='\t') { break; } }
+            { char ch = text[i]; if(ch=='\r' || ch=='\n' || ch=='\t') { break; } }
             begIndex = i;
          }
          else
@@ -395,28 +395,28 @@ public class Spellchecker : System.Windows.Forms.Form
             int low = startIndex - prevMax - curWord.Length;
             int high = startIndex - curWord.Length;
 
-            for(i=low ; i<high ; i++) { if(!syn.isUyghurLetter(name[i])) { break; } }
+            for(i=low ; i<high ; i++) { if(!syn.isUyghurLetter(text[i])) { break; } }
             begIndex = i;
             for(i=high-1 ; i>begIndex ; i--)
-            { char ch = name[i]; if(ch=='\r' || ch=='\n' || ch=='\t') { break; } }
+            { char ch = text[i]; if(ch=='\r' || ch=='\n' || ch=='\t') { break; } }
             begIndex = i;
             preWord = "... ";
          }
 
          // The tail is cut at the last non-letter at or before startIndex + nextMax, so the
          // trailing ellipsis never follows half a word.
-         if(startIndex + nextMax >= name.Length) { endIndex = name.Length; }
+         if(startIndex + nextMax >= text.Length) { endIndex = text.Length; }
          else
          {
             int low = startIndex;
             int high = startIndex + nextMax;
 
-            for(i=high ; i>low ; i--) { if(!syn.isUyghurLetter(name[i])) { break; } }
+            for(i=high ; i>low ; i--) { if(!syn.isUyghurLetter(text[i])) { break; } }
             endIndex = i;
             postWord = " ...";
          }
 
-         rtbContext.Text = preWord + name.Substring(begIndex, endIndex-begIndex) + postWord;
+         rtbContext.Text = preWord + text.Substring(begIndex, endIndex-begIndex) + postWord;
 
          rtbContext.Font = contextf;
          rtbContext.SelectAll();
@@ -445,24 +445,24 @@ public class Spellchecker : System.Windows.Forms.Form
          // reached the end, so a message box is shown and the dialog closes.
          if(firstCheck)
          {
-            string xmessage = "ﺧﺎﺗﺎﻟﯩﻖ ﺗﯧﭙﯩﻠﻤﯩﺪﻯ.";
-            if(MyParent.isWin2k) { xmessage = syn.getUyPFStr(xmessage); if (MyParent.reverseInWin2K) { xmessage = syn.getRevStr(xmessage); } }
+            string message = "ﺧﺎﺗﺎﻟﯩﻖ ﺗﯧﭙﯩﻠﻤﯩﺪﻯ.";
+            if(MyParent.isWin2k) { message = syn.getUyPFStr(message); if (MyParent.reverseInWin2K) { message = syn.getRevStr(message); } }
             lbSuggestions.Items.Clear();
-            lbSuggestions.Items.Add(xmessage);
+            lbSuggestions.Items.Add(message);
             bAdd.Enabled = false;
             bIgnoreAll.Enabled = false;
             bCancel.Focus();
             firstCheck = false;
          }else{
-            string xmessage = "ﺋﯩﻤﻼ ﺗﻪﻛﺸﯜﺭﯛﺵ ﺋﺎﻳﺎﻏﻼﺷﺘﻰ.";
-            UyMessageBox.Show(xmessage); Close();
+            string message = "ﺋﯩﻤﻼ ﺗﻪﻛﺸﯜﺭﯛﺵ ﺋﺎﻳﺎﻏﻼﺷﺘﻰ.";
+            UyMessageBox.Show(message); Close();
          }
       }
     }
     catch(System.Exception)
     {
-     string xmessage = "ﺋﯩﻤﻼ ﺗﻪﻛﺸﯜﺭﯛﺵ ﺋﺎﻳﺎﻏﻼﺷﺘﻰ.";
-     UyMessageBox.Show(xmessage); Close();
+     string message = "ﺋﯩﻤﻼ ﺗﻪﻛﺸﯜﺭﯛﺵ ﺋﺎﻳﺎﻏﻼﺷﺘﻰ.";
+     UyMessageBox.Show(message); Close();
     }
    }
 
@@ -491,9 +491,9 @@ public class Spellchecker : System.Windows.Forms.Form
       if(suggestions == null || suggestions.Length == 0)
       {
          rtbReplace.Text = "";
-         string xmessage = "(ﻳﯧﻘﯩﻦ ﺳﯚﺯ ﺗﯧﭙﯩﻠﻤﯩﺪﻯ!)";
-         if(MyParent.isWin2k) { xmessage = syn.getUyPFStr(xmessage); if(MyParent.reverseInWin2K) { xmessage = syn.getRevStr(xmessage); } }
-         lbSuggestions.Items.Add(xmessage); return;
+         string message = "(ﻳﯧﻘﯩﻦ ﺳﯚﺯ ﺗﯧﭙﯩﻠﻤﯩﺪﻯ!)";
+         if(MyParent.isWin2k) { message = syn.getUyPFStr(message); if(MyParent.reverseInWin2K) { message = syn.getRevStr(message); } }
+         lbSuggestions.Items.Add(message); return;
       }
       else
       {
@@ -519,8 +519,8 @@ public class Spellchecker : System.Windows.Forms.Form
    private string[] suggest(string word)
    {
       string[] suggestions;
-      System.Collections.Specialized.StringCollection fc = new System.Collections.Specialized.StringCollection();
-      System.Collections.Specialized.StringCollection sc = new System.Collections.Specialized.StringCollection();
+      System.Collections.Specialized.StringCollection firstList = new System.Collections.Specialized.StringCollection();
+      System.Collections.Specialized.StringCollection secondList = new System.Collections.Specialized.StringCollection();
       int distance;
 
       StopWatch sw = new StopWatch();
@@ -538,15 +538,15 @@ public class Spellchecker : System.Windows.Forms.Form
     if(diff > 2) continue;
 
         distance = levenshtein_distance(word, keyWord);
-        if(distance <= 1) { fc.Add(keyWord); if(fc.Count > 12) break; }
-        else if(distance == 2) { sc.Add(keyWord); }
+        if(distance <= 1) { firstList.Add(keyWord); if(firstList.Count > 12) break; }
+        else if(distance == 2) { secondList.Add(keyWord); }
       }
 
       long swDiff = sw.Peek();
 
-      if(fc.Count >= 12) { suggestions = new string[fc.Count]; fc.CopyTo(suggestions, 0); }
-      else if(fc.Count + sc.Count >= 12) { suggestions = new string[fc.Count+sc.Count]; fc.CopyTo(suggestions,0); sc.CopyTo(suggestions,fc.Count); }
-      else if(fc.Count + sc.Count > 0) { suggestions = new string[fc.Count+sc.Count]; fc.CopyTo(suggestions,0); sc.CopyTo(suggestions,fc.Count); }
+      if(firstList.Count >= 12) { suggestions = new string[firstList.Count]; firstList.CopyTo(suggestions, 0); }
+      else if(firstList.Count + secondList.Count >= 12) { suggestions = new string[firstList.Count+secondList.Count]; firstList.CopyTo(suggestions,0); secondList.CopyTo(suggestions,firstList.Count); }
+      else if(firstList.Count + secondList.Count > 0) { suggestions = new string[firstList.Count+secondList.Count]; firstList.CopyTo(suggestions,0); secondList.CopyTo(suggestions,firstList.Count); }
       else{ suggestions = new string[0]; }
 
       return suggestions;
@@ -607,9 +607,9 @@ public class Spellchecker : System.Windows.Forms.Form
    /// input mode, and Enter applies a non-empty replacement before the character is processed
    /// further.
    /// </summary>
-   private void proc_kp(System.Object sender, System.Windows.Forms.KeyPressEventArgs e)
+   private void rtbReplace_KeyPress(System.Object sender, System.Windows.Forms.KeyPressEventArgs e)
    {
-      char dummy;
+      char mapped;
       bool result;
 
       System.Windows.Forms.RichTextBox tb = (System.Windows.Forms.RichTextBox)sender;
@@ -637,10 +637,10 @@ public class Spellchecker : System.Windows.Forms.Form
       {
          if(syn.isInUyghurRange(e.KeyChar))
          {
-            dummy = (char) syn.codeToKey(e.KeyChar);
-            if(dummy != (char) 0)
+            mapped = (char) syn.codeToKey(e.KeyChar);
+            if(mapped != (char) 0)
             {
-               result = insertChar(tb, dummy);
+               result = insertChar(tb, mapped);
                e.Handled = true;
             }
             else{ e.Handled = false; }
@@ -659,8 +659,8 @@ public class Spellchecker : System.Windows.Forms.Form
             if(syn.isInUyghurRange(e.KeyChar)) e.Handled = false;
             else
             {
-               dummy = (char) syn.keyToCode(e.KeyChar);
-               if(dummy != (char) 0) { result = insertChar(tb, dummy); }
+               mapped = (char) syn.keyToCode(e.KeyChar);
+               if(mapped != (char) 0) { result = insertChar(tb, mapped); }
                else { result = insertChar(tb, e.KeyChar); }
                e.Handled = true;
             }

@@ -1,7 +1,7 @@
 /*
  * Search dialog that collects a word plus the whole-word and direction choices, and exposes them
  * through public fields once it closes with OK or Cancel. Each keystroke in the text box goes
- * through proc_kp. Depending on an input mode toggled with Ctrl-K, proc_kp either lets the
+ * through stext_KeyPress. Depending on an input mode toggled with Ctrl-K, it either lets the
  * keystroke through or replaces it with a character mapped by the parent's Syntax object.
  */
 using System;
@@ -45,7 +45,7 @@ namespace pe1
 			// parent's middle.
 			this.Left = MyParent.Left + MyParent.Width / 2 - this.Width / 2;
 			this.Top = MyParent.Top + MyParent.Height / 2 - this.Height;
-			stext.KeyPress += new KeyPressEventHandler(proc_kp);
+			stext.KeyPress += new KeyPressEventHandler(stext_KeyPress);
 		}
 
       protected override void Dispose(bool disposing)
@@ -196,7 +196,7 @@ namespace pe1
 			Close();
 		}
 
-		private void proc_kp(object sender, System.Windows.Forms.KeyPressEventArgs e)
+		private void stext_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
 		{
 			// The comparison is exact, so Ctrl held together with Shift or Alt does not toggle the
 			// mode.
@@ -233,10 +233,10 @@ namespace pe1
 				// is.
 				if ( syn.isInUyghurRange(e.KeyChar) )
 				{
-					char o = (char)syn.codeToKey(e.KeyChar);
-					if ( o!=0 )
+					char mapped = (char)syn.codeToKey(e.KeyChar);
+					if ( mapped!=0 )
 					{
-						bool ins = insertChar(o);
+						bool ins = insertChar(mapped);
 						e.Handled = true;
 					}
 					else
@@ -270,10 +270,10 @@ namespace pe1
 					// Remaining letters and '/' go through syn.keyToCode. When it returns zero,
 					// the original character is inserted instead. Either way the keystroke is
 					// marked handled.
-					char o = (char)syn.keyToCode(e.KeyChar);
-					if ( o!=0 )
+					char mapped = (char)syn.keyToCode(e.KeyChar);
+					if ( mapped!=0 )
 					{
-						bool ins = insertChar(o);
+						bool ins = insertChar(mapped);
 					}
 					else
 					{
