@@ -471,7 +471,7 @@ public class Spellchecker : System.Windows.Forms.Form
    /// </summary>
    private bool isMisspelled(string word)
    {
-      return (dict.ContainsKey(word) || ignoredWords.ContainsKey(word))? false : true;
+      return !(dict.ContainsKey(word) || ignoredWords.ContainsKey(word));
    }
 
    /// <summary>
@@ -589,9 +589,7 @@ public class Spellchecker : System.Windows.Forms.Form
       }
     }
 
-    int max = distance[(firstLength * secondLength) - 1];
-
-    return max;
+    return distance[(firstLength * secondLength) - 1];
   }
 
   private int minimum(int a, int b, int c)
@@ -610,7 +608,6 @@ public class Spellchecker : System.Windows.Forms.Form
    private void rtbReplace_KeyPress(System.Object sender, System.Windows.Forms.KeyPressEventArgs e)
    {
       char mapped;
-      bool result;
 
       System.Windows.Forms.RichTextBox tb = (System.Windows.Forms.RichTextBox)sender;
       if(e.KeyChar == 27)
@@ -638,9 +635,9 @@ public class Spellchecker : System.Windows.Forms.Form
          if(syn.isInUyghurRange(e.KeyChar))
          {
             mapped = (char) syn.codeToKey(e.KeyChar);
-            if(mapped != (char) 0)
+            if(mapped != 0)
             {
-               result = insertChar(tb, mapped);
+               insertChar(tb, mapped);
                e.Handled = true;
             }
             else{ e.Handled = false; }
@@ -660,8 +657,8 @@ public class Spellchecker : System.Windows.Forms.Form
             else
             {
                mapped = (char) syn.keyToCode(e.KeyChar);
-               if(mapped != (char) 0) { result = insertChar(tb, mapped); }
-               else { result = insertChar(tb, e.KeyChar); }
+               if(mapped != 0) { insertChar(tb, mapped); }
+               else { insertChar(tb, e.KeyChar); }
                e.Handled = true;
             }
          }
@@ -674,9 +671,8 @@ public class Spellchecker : System.Windows.Forms.Form
    /// </summary>
    private bool insertChar(System.Windows.Forms.RichTextBox tb, int cur)
    {
-      bool success = true;
       tb.SelectedText = "" + (char)cur;
-      return success;
+      return true;
    }
 
    /// <summary>
@@ -779,13 +775,11 @@ public class Spellchecker : System.Windows.Forms.Form
    private void bReplaceAll_Click(System.Object sender, System.EventArgs e)
    {
       string replWithWord = rtbReplace.Text;
-      int curStart=0;
       startIndex = startIndex - curWord.Length;
       int start;
 
-      start = curStart;
       int newStart=-1;
-      start = rtb.Find(curWord, start, System.Windows.Forms.RichTextBoxFinds.WholeWord);
+      start = rtb.Find(curWord, 0, System.Windows.Forms.RichTextBoxFinds.WholeWord);
       while(start != -1)
        {
         if(newStart >= start) break;

@@ -36,8 +36,6 @@ namespace pe1
 			MyParent = parent;
 			syn = MyParent.syn;
       InitializeComponent();
-			MyParent = parent;
-			syn = MyParent.syn;
 			rtb = MyParent.rtb;
 			stext.Text = lastSearchedString;
 			StartPosition = FormStartPosition.Manual;
@@ -236,7 +234,7 @@ namespace pe1
 					char mapped = (char)syn.codeToKey(e.KeyChar);
 					if ( mapped!=0 )
 					{
-						bool ins = insertChar(mapped);
+						insertChar(mapped);
 						e.Handled = true;
 					}
 					else
@@ -273,11 +271,11 @@ namespace pe1
 					char mapped = (char)syn.keyToCode(e.KeyChar);
 					if ( mapped!=0 )
 					{
-						bool ins = insertChar(mapped);
+						insertChar(mapped);
 					}
 					else
 					{
-						bool ins = insertChar(e.KeyChar);
+						insertChar(e.KeyChar);
 					}
 					e.Handled = true;
 				}
