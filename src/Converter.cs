@@ -597,7 +597,7 @@ public class Converter:System.Windows.Forms.Form
 			oh=new ConverterOptionHolder();
 		}
 		string title="تاللاشلار";
-		Options opt=new Options(title, (RTB)MyParent, oh);
+		Options opt=new Options(title, MyParent, oh);
 		opt.ShowDialog();
 	}
 
@@ -835,7 +835,6 @@ public class Converter:System.Windows.Forms.Form
 	/// to RTF.
 	/// </summary>
 	public void convertDoc(string filename, SrcEncoding se, bool isRtf){
-		object src=filename;
 		string dest=filename;
 		// A destination shorter than three characters is ignored and the source file is
 		// overwritten.
@@ -843,7 +842,7 @@ public class Converter:System.Windows.Forms.Form
 			dest=this.tbDest.Text;
 		}
 
-		object varSrc=src;
+		object varSrc=filename;
 		object varDest=dest;
 		object varFalse=false;
 		object varVisible=false;
@@ -1142,12 +1141,10 @@ public class Converter:System.Windows.Forms.Form
 
 				int rowNumber=0;
 				int len=ds.Tables[0].Rows.Count;
-				int fl=0;
 				// Per string column, each distinct non-empty value is converted once and written
 				// with UPDATE ... WHERE column = old value, so one statement rewrites every row
 				// holding it; for rows "abc", "abc", "" only one update runs.
-				foreach(string field in fieldNames){
-					string fieldName=field;
+				foreach(string fieldName in fieldNames){
 					StringCollection seen=new StringCollection();
 					if(fieldName.Length == 0)
 						continue;
@@ -1190,7 +1187,6 @@ public class Converter:System.Windows.Forms.Form
 							System.Windows.Forms.Application.DoEvents();
 						}
 					}
-					fl++;
 				}
 				GC.Collect();
 				// For databases the file bar counts tables rather than bytes.
@@ -1308,7 +1304,6 @@ public class Converter:System.Windows.Forms.Form
 		string src=filename;
 		string dest=filename;
 		bool isHtmlPF=this.cbHtmlPf.Checked;
-		FileInfo fi=new FileInfo(src);
 		if(this.tbDest.Visible && this.tbDest.Text.Length >2){
 			dest=this.tbDest.Text;
 		}
@@ -1378,7 +1373,6 @@ public class Converter:System.Windows.Forms.Form
 		string txt="";
 		string src=filename;
 		string dest=filename;
-		FileInfo fi=new FileInfo(src);
 		if(this.tbDest.Visible && this.tbDest.Text.Length >2){
 			dest=this.tbDest.Text;
 		}
@@ -1422,10 +1416,9 @@ public class Converter:System.Windows.Forms.Form
 		// face="Tahoma">. Empty keys or values are skipped.
 		if(this.oh != null && this.oh.reps.Count >0){
 			foreach(string key in oh.reps.Keys){
-				string search=key;
 				string rep=(string)oh.reps[key];
-				if(search.Length > 0 && rep.Length >0){
-					string regex="(<[^>]*)("+search+")([^>]*>)";
+				if(key.Length > 0 && rep.Length >0){
+					string regex="(<[^>]*)("+key+")([^>]*>)";
 					text=Regex.Replace(text, regex, "${1}"+rep+"${3}", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 				}
 			}

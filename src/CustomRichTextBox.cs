@@ -121,18 +121,15 @@ public class CustomRichTextBox : RichTextBox
         fmtRange.rc = rc; //Indicate the area on page to print
         fmtRange.rcPage = rcPage;
 
-        IntPtr res = IntPtr.Zero;
-        IntPtr wparam = IntPtr.Zero;
         // A nonzero wParam tells EM_FORMATRANGE to render the text; zero would only measure it.
-        wparam = new IntPtr(1);
+        IntPtr wparam = new IntPtr(1);
 
-        IntPtr lparam = IntPtr.Zero;
         // The structure is copied into CoTaskMem because SendMessage takes a raw pointer, and the
         // block is freed right after the synchronous call returns.
-        lparam = System.Runtime.InteropServices.Marshal.AllocCoTaskMem(System.Runtime.InteropServices.Marshal.SizeOf(fmtRange));
+        IntPtr lparam = System.Runtime.InteropServices.Marshal.AllocCoTaskMem(System.Runtime.InteropServices.Marshal.SizeOf(fmtRange));
         System.Runtime.InteropServices.Marshal.StructureToPtr(fmtRange, lparam, false);
 
-        res = CustomRichTextBox.SendMessage(this.Handle, EM_FORMATRANGE, wparam, lparam);
+        IntPtr res = CustomRichTextBox.SendMessage(this.Handle, EM_FORMATRANGE, wparam, lparam);
 
         System.Runtime.InteropServices.Marshal.FreeCoTaskMem(lparam);
 
@@ -392,7 +389,6 @@ public class CustomRichTextBox : RichTextBox
             return false;
         // create mail
         System.Web.Mail.MailMessage mailMessage = new System.Web.Mail.MailMessage();
-        string plain = this.Text;
         // Passing true forces numeric references, so each non-ASCII character in the body is sent
         // as an &#n; entity.
         html = this.getHtml(true);
@@ -404,12 +400,10 @@ public class CustomRichTextBox : RichTextBox
         mailMessage.BodyFormat = System.Web.Mail.MailFormat.Html;
 
         // add people to cc
-        string ccstr = cc;
-        string[] strs = ccstr.Split(new char[]{';',','});
-        foreach (string str0 in strs)
+        string[] strs = cc.Split(new char[]{';',','});
+        foreach (string address in strs)
         {
-            string str = str0.Trim();
-            mailMessage.Cc += str + ";";
+            mailMessage.Cc += address.Trim() + ";";
         }
         mailMessage.Bcc = bcc;
         System.Web.Mail.SmtpMail.SmtpServer = MyParent.mySettings.smtpServer;
@@ -919,7 +913,6 @@ public class CustomRichTextBox : RichTextBox
             iTextSharp.text.pdf.PdfContentByte cb = writer.DirectContent;
             cb.BeginText();
             cb.SetFontAndSize(pfont, 14);
-            bool wasUK = false;
             //now begin loop!
             for (int i = 0; i < copy.Text.Length; i++)
             {
@@ -985,7 +978,6 @@ public class CustomRichTextBox : RichTextBox
                     // the left margin, or to a new page if that line would fall below the bottom
                     // margin. It is drawn right-aligned at x, and x moves left by its width: a
                     // 100-point run at x = 523 ends at 523 and leaves x at 423.
-                    wasUK=true;
                     shapedRun = syn.getRevUyPFStr(run);
 
 
