@@ -610,7 +610,7 @@ public class Spellchecker : System.Windows.Forms.Form
       char mapped;
 
       System.Windows.Forms.RichTextBox tb = (System.Windows.Forms.RichTextBox)sender;
-      if(e.KeyChar == 27)
+      if(e.KeyChar == (char)System.Windows.Forms.Keys.Escape)
       {
          e.Handled = true;
          Close();

@@ -68,7 +68,7 @@ public class Syntax
 
 	public bool isInUyghurRange(char c)
 	{
-		return (c >= 0x600 && c <= 0x6FF) || (c >= 0xFB50 && c <= 0xFDFF) || (c >= 0xFE70 && c <= 0xFEFF);
+		return (c >= 0x600 && c <= 0x6FF) || (c >= PF_START && c <= 0xFDFF) || (c >= 0xFE70 && c <= 0xFEFF);
 	}
 
 	public bool isUyghurLetter(char c)

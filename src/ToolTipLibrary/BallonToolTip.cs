@@ -180,9 +180,9 @@ public class BallonToolTip : Component, IExtenderProvider
     private NativeMethods.TOOLINFO GetToolInfo(Control control, string text, int flags)
     {
         var info = new NativeMethods.TOOLINFO(flags);
-        // 0x0001 is TTF_IDISHWND, so uId is read as the control's window handle and not as a
+        // With TTF_IDISHWND, uId is read as the control's window handle and not as a
         // numeric id.
-        info.flags |= 0x0001;
+        info.flags |= TTF_IDISHWND;
 
         info.uId = control.Handle;
         info.text = text;
@@ -220,7 +220,7 @@ public class BallonToolTip : Component, IExtenderProvider
         // Adds TTF_SUBCLASS and TTF_TRANSPARENT (0x0010 | 0x0100), which together with
         // TTF_IDISHWND give flags 0x0111. The tooltip then watches the control's mouse messages
         // itself.
-        var info = GetToolInfo(control, tip, 0x0010 | 0x0100);
+        var info = GetToolInfo(control, tip, TTF_SUBCLASS | TTF_TRANSPARENT);
 
         NativeMethods.SendMessage(m_window.Handle, TTM_ADDTOOL, 0, ref info);
         if (m_hfont == IntPtr.Zero)

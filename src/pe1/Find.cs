@@ -216,11 +216,11 @@ namespace pe1
 			}
 			// Enter (13) searches only when text is present, and Escape (27) cancels. Both close
 			// the form, but the key still runs through the mapping below.
-			if ( e.KeyChar == 13 && stext.Text.Length > 0 )
+			if ( e.KeyChar == (char)Keys.Enter && stext.Text.Length > 0 )
 			{
 				Search_Click(null, null);
 			}
-			if ( e.KeyChar == 27)
+			if ( e.KeyChar == (char)Keys.Escape)
 			{
 				Cancel_Click(null, null);
 			}
@@ -252,7 +252,7 @@ namespace pe1
 				if ( e.KeyChar == '_' )
 				{
 					insertChar(0x200F);
-					insertChar(0x2d);
+					insertChar('-');
 					e.Handled = true;
 				}
 				else if ( !syn.isalpha(e.KeyChar) && e.KeyChar != '/' )
