@@ -1300,7 +1300,7 @@ public class Converter:System.Windows.Forms.Form
 	/// </summary>
 	public void convertHtml(string filename, SrcEncoding se){
 		string htmlStr;
-		string htmlStr2="";
+		string converted="";
 		string src=filename;
 		string dest=filename;
 		bool isHtmlPF=this.cbHtmlPf.Checked;
@@ -1333,34 +1333,34 @@ public class Converter:System.Windows.Forms.Form
 			case SrcEncoding.ILIKYURT:
 			case SrcEncoding.UYNOTE:
 				if(!isHtmlPF){
-					htmlStr2=convertHtmlString(htmlStr, se);
+					converted=convertHtmlString(htmlStr, se);
 				}
 				else{
-					htmlStr2=convertHtmlString(htmlStr, se, true, true);
+					converted=convertHtmlString(htmlStr, se, true, true);
 				}
 				break;
 			case SrcEncoding.PF:
 			case SrcEncoding.ALKATIP:
 			case SrcEncoding.DULDUL:
 				if(!isHtmlPF){
-					htmlStr2=convertHtmlString(htmlStr, se, false, false);
+					converted=convertHtmlString(htmlStr, se, false, false);
 				}
 				else{
-					htmlStr2=convertHtmlString(htmlStr, se, false, true);
+					converted=convertHtmlString(htmlStr, se, false, true);
 				}
 				break;
 			default:
-				htmlStr2=htmlStr;
+				converted=htmlStr;
 				break;
 		}
 		if(isHtmlPF){
-			htmlStr2=syn.getUyPFStr(htmlStr2);
+			converted=syn.getUyPFStr(converted);
 		}
 
 		// StreamWriter without an encoding writes UTF-8 without a byte-order mark, whatever
 		// encoding was used for reading.
 		using (StreamWriter sw=new StreamWriter(dest)){
-			sw.Write(htmlStr2);
+			sw.Write(converted);
 		}
 	}
 

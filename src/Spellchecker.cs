@@ -776,10 +776,9 @@ public class Spellchecker : System.Windows.Forms.Form
    {
       string replWithWord = rtbReplace.Text;
       startIndex = startIndex - curWord.Length;
-      int start;
 
       int newStart=-1;
-      start = rtb.Find(curWord, 0, System.Windows.Forms.RichTextBoxFinds.WholeWord);
+      int start = rtb.Find(curWord, 0, System.Windows.Forms.RichTextBoxFinds.WholeWord);
       while(start != -1)
        {
         if(newStart >= start) break;
